@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace LorneRen {
+    public class Theme : MonoBehaviour {
+    }
+
+    public static class IThemedExtensions {
+    }
+}

@@ -1,0 +1,200 @@
+using System.Reflection;
+using System.Collections;
+using System.Collections.Generic;
+using System;
+
+namespace VelviNix
+{
+    public static class ComponentCopy
+    {
+        public interface ICopier { void Copy(object from, object to); }
+
+        /// <summary>
+        /// Yields the type itself, then each base type up to object, nearest first.
+        /// </summary>
+        public static System.Collections.Generic.IEnumerable<System.Type> TypeHierarchy(this System.Type type)
+        {
+            yield return type;
+
+            Type baseType = type.BaseType;
+
+            while (baseType != null)
+            {
+                yield return baseType;
+                baseType = baseType.BaseType;
+            }
+        }
+
+        public static void Copy(UnityEngine.Component from, UnityEngine.Component to)
+        {
+            if (from == null || to == null) return;
+            // Only components of exactly the same runtime type are copied; anything else returns
+            // without a change.
+            if (from.GetType() != to.GetType()) return;
+
+            var type = from.GetType();
+            var typeHierarchy = type.TypeHierarchy();
+
+            bool typeIsDefined = TypeCopiers.ContainsKey(type);
+            bool typeIsUnityComponent = type.IsSubclassOf(typeof(UnityEngine.Component));
+
+            // Only the nearest registered copier runs; e.g. a RectTransform uses
+            // RectTransformCopier and not the plain Transform copier.
+            foreach (var hierarchy in typeHierarchy)
+            {
+                if (TypeCopiers.ContainsKey(hierarchy))
+                {
+                    TypeCopiers[hierarchy].Copy(from, to);
+                    break;
+                }
+            }
+
+            if (typeIsDefined && !typeIsUnityComponent)
+            {
+                // Fields that tie a component to its own GameObject and editor state are skipped
+                // so the target keeps its identity.
+                var componentFields = new HashSet<string>() { "m_GameObject", "m_Enabled", "m_EditorHideFlags", "m_EditorClassIdentifier" };
+                FieldCopier.Apply(from, to, componentFields);
+            }
+        }
+
+        private static readonly Dictionary<Type, ICopier> TypeCopiers = new Dictionary<Type, ICopier>()
+        {
+            { typeof(UnityEngine.Transform), new TransformCopier<UnityEngine.Transform>() },
+            { typeof(UnityEngine.RectTransform), new RectTransformCopier() },
+            { typeof(UnityEngine.UI.CanvasScaler), new CanvasScalerCopier() },
+            { typeof(UnityEngine.UI.LayoutGroup), new LayoutGroupCopier() },
+        };
+
+        public const BindingFlags CopyFlags = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance;
+
+        /// <summary>
+        /// Checks both objects are the expected component type before handing them to the typed
+        /// copy.
+        /// </summary>
+        public abstract class TypedCopier<TComponent> : ICopier where TComponent : UnityEngine.Component
+        {
+            public void Copy(object from, object to)
+            {
+                if (!(from is TComponent))
+                    throw new System.Exception(string.Format("Copy source is not of type `{0}`", typeof(TComponent).Name));
+                if (!(to is TComponent))
+                    throw new System.Exception(string.Format("Copy target is not of type `{0}`", typeof(TComponent).Name));
+
+                Copy(from as TComponent, to as TComponent);
+            }
+
+            protected abstract void Copy(TComponent from, TComponent to);
+        }
+
+        public class FieldCopier : ICopier
+        {
+            public void Copy(object from, object to)
+            {
+                if (from.GetType() != to.GetType())
+                    throw new System.Exception("Copy source and target types do not match");
+
+                Apply(from, to);
+            }
+
+            public static void Apply<T>(T from, T to, HashSet<string> skiplist = null)
+            {
+                if (from == null || to == null) return;
+                if (skiplist == null) skiplist = new HashSet<string>();
+
+                // Fields come from the static type T, not the runtime type, so fields declared
+                // only on subclasses are not copied.
+                var fields = typeof(T).GetFields(ComponentCopy.CopyFlags);
+
+                foreach (var field in fields)
+                {
+                    if (skiplist.Contains(field.Name)) continue;
+                    field.SetValue(to, field.GetValue(from));
+                }
+            }
+        }
+
+        public class PropertyCopier : ICopier
+        {
+            public void Copy(object from, object to)
+            {
+                if (from == null || to == null) return;
+                if (from.GetType() != to.GetType())
+                    throw new System.Exception("Copy source and target types do not match");
+
+                var properties = from.GetType().GetProperties(ComponentCopy.CopyFlags);
+
+                foreach (var property in properties)
+                {
+                    // Copies every instance property, public or not, so read-only properties would
+                    // make SetValue throw.
+                    property.SetValue(to, property.GetValue(from, null), null);
+                }
+            }
+        }
+
+        public class TransformCopier<TTransform> : TypedCopier<TTransform> where TTransform : UnityEngine.Transform
+        {
+            public TransformCopier()
+            {
+            }
+
+            protected override void Copy(TTransform from, TTransform to)
+            {
+                to.localPosition = from.localPosition;
+                to.localRotation = from.localRotation;
+                to.localScale = from.localScale;
+            }
+        }
+
+        public class RectTransformCopier : TransformCopier<UnityEngine.RectTransform>
+        {
+            protected override void Copy(UnityEngine.RectTransform from, UnityEngine.RectTransform to)
+            {
+                // The plain transform values are copied first, then the rect layout values.
+                base.Copy(from, to);
+
+                to.anchorMin = from.anchorMin;
+                to.anchorMax = from.anchorMax;
+
+                to.pivot = from.pivot;
+                to.anchoredPosition = from.anchoredPosition;
+
+                // The offsets are applied after anchoredPosition and so decide the final size and
+                // position.
+                to.offsetMin = from.offsetMin;
+                to.offsetMax = from.offsetMax;
+            }
+        }
+
+        public class CanvasScalerCopier : TypedCopier<UnityEngine.UI.CanvasScaler>
+        {
+            protected override void Copy(UnityEngine.UI.CanvasScaler from, UnityEngine.UI.CanvasScaler to)
+            {
+                to.uiScaleMode = from.uiScaleMode;
+
+                to.referenceResolution = from.referenceResolution;
+                to.screenMatchMode = from.screenMatchMode;
+
+                to.matchWidthOrHeight = from.matchWidthOrHeight;
+                to.physicalUnit = from.physicalUnit;
+
+                // Both scale-mode parameter sets are copied, whatever mode is active, so a later
+                // mode switch behaves like the source.
+                to.scaleFactor = from.scaleFactor;
+                to.referencePixelsPerUnit = from.referencePixelsPerUnit;
+            }
+        }
+
+        public class LayoutGroupCopier : TypedCopier<UnityEngine.UI.LayoutGroup>
+        {
+            protected override void Copy(UnityEngine.UI.LayoutGroup from, UnityEngine.UI.LayoutGroup to)
+            {
+                // Padding is a reference type, so both layout groups end up sharing the same
+                // RectOffset instance.
+                to.padding = from.padding;
+                to.childAlignment = from.childAlignment;
+            }
+        }
+    }
+}

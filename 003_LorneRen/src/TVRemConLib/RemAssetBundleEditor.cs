@@ -1,0 +1,10 @@
+using UnityEditor;
+using UnityEngine;
+
+namespace TVRemConLib
+{
+	[CustomEditor(typeof(RemAssetBundle))]
+	public class RemAssetBundleEditor : RemConEditor<RemAssetBundle, AssetBundle>
+	{
+	}
+}
