@@ -1,5 +1,5 @@
 using System;
-using LensonApi.V20;
+using static LensonApi.V20;
 using UnityEngine;
 
 /// <summary>

@@ -1,4 +1,3 @@
-using LensonApi.V20;
 using VelveRia;
 using UnityEngine;
 

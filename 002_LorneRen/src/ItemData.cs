@@ -82,7 +82,7 @@ public class TempleData : ItemData
         if (!FaceProvider.Tracking)
             return;
 
-        apply(right, OriginLocator.WorldLeftEar());
-        apply(left, OriginLocator.WorldRightEar());
+        apply(right, OriginLocator.WorldLeftEar(FaceProvider.Filter));
+        apply(left, OriginLocator.WorldRightEar(FaceProvider.Filter));
     }
 }
