@@ -19,6 +19,10 @@ namespace TVRemConLib
             Error,
         }
 
+        [SerializeField] private GameObject _loadIndicator;
+        [SerializeField] private GameObject _errorIndicator;
+        [SerializeField] private string _lastUrl;
+
         public new Texture texture
         {
             get { return base.texture; }
@@ -43,7 +47,7 @@ namespace TVRemConLib
 
             // Starts by showing the placeholder image from streaming assets until a real texture
             // is requested.
-            GetTexture("file://" + WWW.EscapeURL(Application.streamingAssetsPath) + "/load.png");
+            GetTexture("file://" + Application.streamingAssetsPath + "/load.png");
         }
 
         protected override void OnRectTransformDimensionsChange()
@@ -66,8 +70,13 @@ namespace TVRemConLib
 
         public void GetTexture(string url, long version)
         {
+            _lastUrl = url;
+            Show(Status.Load);
             RemTexture.Get(this, url, version, (data) =>
             {
+                Show(data ? Status.Ready : Status.Error);
+                if (!data)
+                    return;
                 texture = data;
 
                 // The final size is the texture's pixel size, replacing the height-based fit until
@@ -75,6 +84,14 @@ namespace TVRemConLib
                 rectTransform.sizeDelta = new Vector2(data.width
                     , data.height);
             });
+        }
+
+        void Show(Status status)
+        {
+            if (_loadIndicator)
+                _loadIndicator.SetActive(status == Status.Load);
+            if (_errorIndicator)
+                _errorIndicator.SetActive(status == Status.Error);
         }
     }
 }
