@@ -1,9 +1,0 @@
-using UnityEngine;
-
-namespace LorneRen {
-    public class Theme : MonoBehaviour {
-    }
-
-    public static class IThemedExtensions {
-    }
-}
