@@ -1,0 +1,3 @@
+public partial class PartsProduct {
+    public GlassesPart[] Parts = new GlassesPart[4];
+}
