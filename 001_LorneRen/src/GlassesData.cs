@@ -3,7 +3,6 @@ using DevX4;
 using UnityEngine;
 using Newtonsoft.Json;
 using System;
-using Common3D;
 
 #region Classes
     /// <summary>

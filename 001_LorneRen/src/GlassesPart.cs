@@ -44,6 +44,8 @@ public abstract class GlassesPart : IdItem {
     public string Name;
     public float Price;
     public int Order;
+
+    public override string ToString() => Id;
 }
 
 public abstract class GlassesPartStyle : GlassesPart, IAssetBundleEntry {

@@ -47,22 +47,22 @@ public class GlassesStyle : IProduct {
     /// same from call to call.
     /// </summary>
     public IEnumerable<(string, string)> GetAnalyticsID() {
-        yield return ("product::style", Model.Style.Id.ToString());
+        yield return ("product::style", Model.Id);
         yield return ("product::lenscolor", LensColorName);
         yield return ("product::framecolor", FrameColorName);
-        yield return ("product::gender", Model.Category.Id);
+        yield return ("product::gender", Model.Category);
 
         foreach (var attr in Tags.ToList().OrderBy(i => i.Key))
             yield return ($"product::tag:{attr.Key}", attr.Value.Join());
     }
 
-    public string GetAnalyticsName() => $"{Model.Name} {PrimarySpec.Item2}";
+    public string GetAnalyticsName() => $"{Model.Name} {PrimarySpec.Item2?.String}";
     public float GetPrice() => Model.Price;
     public string GetActionUrl() => BuyUrl;
 
     /// <summary>
     /// True when both styles have the same lens and frame colour names and the same spec values key
-    /// for key. The spec values are compared with ==, so the match depends on SpecValue's equality.
+    /// for key. The spec values are compared by their string and colour.
     /// </summary>
     public bool ShareBase(GlassesStyle other)
     {
@@ -72,7 +72,7 @@ public class GlassesStyle : IProduct {
                FrameColorName == other.FrameColorName &&
                SpecValues.Count == other.SpecValues.Count &&
                SpecValues.Keys.All(i =>
-                   other.SpecValues.ContainsKey(i) && SpecValues[i] == other.SpecValues[i]
+                   other.SpecValues.ContainsKey(i) && SpecValues[i].String == other.SpecValues[i].String && SpecValues[i].Color == other.SpecValues[i].Color
                );
     }
 }
