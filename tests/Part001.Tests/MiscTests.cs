@@ -1,0 +1,56 @@
+using Newtonsoft.Json;
+using UnityEngine;
+using UnityEngine.StandIn;
+using VelviNix;
+using Xunit;
+using static Scene;
+
+public class MiscTests
+{
+    [Fact]
+    public void ComponentCopyTakesTheNearestCopierOfTheSameType()
+    {
+        Host.Reset();
+        var (from, to) = (new GameObject("a").transform, new GameObject("b").transform);
+        from.localPosition = new(1, 2, 3);
+        from.localRotation = Quaternion.Euler(0, 90, 0);
+        from.localScale = new(2, 2, 2);
+        ComponentCopy.Copy(from, to);
+        Assert.Equal((from.localPosition, from.localScale), (to.localPosition, to.localScale));
+        Near(from.localRotation, to.localRotation);
+
+        var rect = new GameObject("r", typeof(RectTransform)).GetComponent<RectTransform>();
+        var other = new GameObject("o", typeof(RectTransform)).GetComponent<RectTransform>();
+        rect.anchorMin = new(0.2f, 0.3f);
+        rect.offsetMax = new(4, 5);
+        ComponentCopy.Copy(rect, other);
+        Assert.Equal((rect.anchorMin, rect.offsetMax), (other.anchorMin, other.offsetMax));
+
+        ComponentCopy.Copy(from, rect);
+        Assert.Equal(Vector3.zero, rect.localPosition);
+    }
+
+    [Fact]
+    public void FirstUnusedIdStartsAtOne()
+    {
+        Assert.Equal(1, LogicUtils.FirstUnusedId(new int[0]));
+        Assert.Equal(3, LogicUtils.FirstUnusedId(new[] { 1, 2, 4 }));
+        Assert.Equal(1, LogicUtils.FirstUnusedId(new[] { 0, 2 }));
+    }
+
+    [Fact]
+    public void BrandRemoteGivesItsUrls()
+    {
+        var brand = ScriptableObject.CreateInstance<BrandRemote>();
+        Assert.Equal(("https://remote-db.database.example", "", ""), (brand.DatabaseUrl, brand.StorageUrl, brand.StorageAccessUrl));
+    }
+
+    [Fact]
+    public void SplashScreenDataFromJson()
+    {
+        var splash = JsonConvert.DeserializeObject<SplashScreenData>(
+            "{'BackgroundColor': {'r': 1, 'g': 0.5, 'b': 0, 'a': 1}, 'Enabled': true, 'ImageUrl': 'i.png', 'PhoneSize': 'FillFit', 'TabletSize': 4}");
+        Assert.Equal((new Color(1, 0.5f, 0, 1), true, "i.png", SplashScreenData.SizeType.FillFit, SplashScreenData.SizeType.CenterHalf),
+            (splash.BackgroundColor, splash.Enabled, splash.ImageUrl, splash.PhoneSize, splash.TabletSize));
+    }
+}
