@@ -1,6 +1,6 @@
 using System;
-using LensonApi;
-using LensonApi.V20;
+using static LensonApi;
+using static LensonApi.V20;
 using Unity.EditorCoroutines.Editor;
 using UnityEditor;
 using UnityEngine;

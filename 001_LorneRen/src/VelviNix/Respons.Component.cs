@@ -5,8 +5,8 @@ using UnityEngine;
 namespace VelviNix
 {
     /// <summary>
-    /// Picks the setting for the running device: iPhone X, then iPad, then the first matching
-    /// aspect ratio and orientation, else Default.
+    /// Picks the setting for the running device: iPhone X, then iPad, then AspectRatios[i] for
+    /// DeviceInfo.AspectRatioType i, each only when Enabled, else Default.
     /// </summary>
     public abstract class SettingGroup<TTarget, TSetting>
         where TTarget : Component
@@ -19,20 +19,17 @@ namespace VelviNix
 
         public void Apply(TTarget target)
         {
-            if (IPhoneX != null && DeviceInfo.IsIPhoneX)
+            if (IPhoneX != null && IPhoneX.Enabled && DeviceInfo.IsIPhoneX)
                 IPhoneX.Apply(target, false);
-            else if (IPad != null && DeviceInfo.IsIPad)
+            else if (IPad != null && IPad.Enabled && DeviceInfo.IsIPad)
                 IPad.Apply(target, false);
             else
             {
-                foreach (TSetting aspectRatioSetting in AspectRatios)
+                var i = (int)DeviceInfo.AspectRatio;
+                if (i < AspectRatios.Count && AspectRatios[i].Enabled)
                 {
-                    if (aspectRatioSetting.AspectRatio == DeviceInfo.AspectRatio &&
-                        aspectRatioSetting.PortraitMode == DeviceInfo.PortraitMode)
-                    {
-                        aspectRatioSetting.Apply(target, false);
-                        return;
-                    }
+                    AspectRatios[i].Apply(target, false);
+                    return;
                 }
                 // Default is used with no null check, so it must always be set.
                 Default.Apply(target, true);
@@ -42,6 +39,7 @@ namespace VelviNix
 
     public abstract class Setting<T> where T : Component
     {
+        public bool Enabled;
         internal DeviceInfo.AspectRatioType AspectRatio;
         internal bool PortraitMode;
 
@@ -56,14 +54,17 @@ namespace VelviNix
 
     public abstract class SetValue<T> where T : Component
     {
+        public bool Enabled;
+
         protected abstract void Setter(T target);
 
         /// <summary>
-        /// The isDefault flag is accepted but not used; every setter runs the same way.
+        /// A default value always applies; any other only when Enabled.
         /// </summary>
         public void Apply(T target, bool isDefault)
         {
-            Setter(target);
+            if (isDefault || Enabled)
+                Setter(target);
         }
     }
 }

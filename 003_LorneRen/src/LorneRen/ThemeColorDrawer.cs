@@ -6,7 +6,7 @@ namespace LorneRen
 	[CustomPropertyDrawer(typeof(ThemeColor))]
 	public class ThemeColorDrawer : SlottedItemDrawer
 	{
-		protected override System.Collections.Generic.IEnumerable<(int Id, string Name)> Slots
+		protected override System.Collections.Generic.IEnumerable<(int value, string name)> Slots
 			=> ThemeDefinition.ColorSlots;
 		protected override string UnknownLabel => "<unknown color>";
 

@@ -1,4 +1,3 @@
-using TVUnityLib;
 using UnityEditor;
 
 namespace LorneRen

@@ -10,7 +10,7 @@ namespace LorneRen
 		/// A slot with no font assigned holds null.
 		/// </summary>
 		protected override ThemeFontItem DefaultValue => null;
-		protected override System.Collections.Generic.IEnumerable<(int Id, string Name)> Slots
+		protected override System.Collections.Generic.IEnumerable<(int value, string name)> Slots
 			=> ThemeDefinition.FontSlots;
 
 		protected override ThemeFontItem GetValue(SerializedProperty property)

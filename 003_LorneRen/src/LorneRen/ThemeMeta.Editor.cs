@@ -71,6 +71,17 @@ namespace LorneRen
 			_themeProp = serializedObject.FindProperty( "_theme" );
 		}
 
+		/// <summary>
+		/// Creates or reuses the cached editor of target; false when there is no target.
+		/// </summary>
+		private static bool TryCreateEditor( ref Editor editor, Object target )
+		{
+			if (target == null)
+				return false;
+			CreateCachedEditor( target, null, ref editor );
+			return editor != null;
+		}
+
 		public override void OnInspectorGUI()
 		{
 			serializedObject.Update();

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using TVUnityLib;
 using UnityEditor;
 using UnityEngine;
 

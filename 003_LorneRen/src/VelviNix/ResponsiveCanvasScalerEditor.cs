@@ -1,4 +1,3 @@
-using TVUnityLib;
 using UnityEditor;
 using UnityEditor.UI;
 using UnityEngine;
