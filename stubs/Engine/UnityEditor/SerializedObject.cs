@@ -35,11 +35,11 @@ namespace UnityEditor
         public SerializedProperty FindProperty(string propertyPath) =>
             Root.Find(propertyPath) == null ? null : new SerializedProperty(this, propertyPath);
 
-        /// <summary>Writes the edited properties into the target; false when nothing was edited.</summary>
+        /// <summary>After an edit, writes all the properties into the target (as Unity does); false when nothing was edited.</summary>
         public bool ApplyModifiedProperties()
         {
             if (!Root.Changed) return false;
-            Node.Build(Root, targetObject, false);
+            Node.Build(Root, targetObject);
             Update();
             return true;
         }
@@ -318,22 +318,13 @@ namespace UnityEditor
             return n;
         }
 
-        /// <summary>Writes this node into cur (or a new value) and returns it; only edited parts unless all.</summary>
-        internal static object Build(Node n, object cur, bool all)
+        /// <summary>Writes this node into cur (or a new value) and returns it.</summary>
+        internal static object Build(Node n, object cur)
         {
-            all |= n.Dirty;
-            if (!all && !n.Changed) return cur;
             if (n.Kids == null) return n.Value;
             if (n.IsArray)
             {
-                if (!all)
-                {
-                    var list = (IList)cur;
-                    for (var i = 0; i < n.Kids.Count; i++) list[i] = Build(n.Kids[i], list[i], false);
-                    return cur;
-                }
-
-                var items = n.Kids.Select(k => Build(k, k.Value, true)).ToArray();
+                var items = n.Kids.Select(k => Build(k, k.Value)).ToArray();
                 if (n.Type.IsArray)
                 {
                     var array = Array.CreateInstance(n.Type.GetElementType(), items.Length);
@@ -341,15 +332,15 @@ namespace UnityEditor
                     return array;
                 }
 
-                var result = cur as IList ?? (IList)Activator.CreateInstance(n.Type);
-                result.Clear();
-                foreach (var item in items) result.Add(item);
-                return result;
+                var list = cur as IList ?? (IList)Activator.CreateInstance(n.Type);
+                list.Clear();
+                foreach (var item in items) list.Add(item);
+                return list;
             }
 
             var obj = cur ?? n.Value ?? Create(n.Type);
             foreach (var k in n.Kids.Where(k => k.Field != null))
-                k.Field.SetValue(obj, Build(k, k.Field.GetValue(obj), all));
+                k.Field.SetValue(obj, Build(k, k.Field.GetValue(obj)));
             return obj;
         }
 
