@@ -47,7 +47,7 @@ namespace ApiServer
             ("functions.example/(?<Endpoint>\\w+)", null, null),
             ("identitytoolkit.googleapis.com/v1/accounts:signInWithPassword", "signIn", null),
             ("securetoken.googleapis.com/v1/token", "token", null),
-            ("api.example/sdk/(?<Version>[^/]+)", "validateVersion", null),
+            ("api.example/sdk/(?<Version>[^/]+)", "sdk", null),
             ("api.example/framesjson", "V1getStore", null),
             ("files.example/(?<Code>[^/]+)\\.framesinformation\\.json", "V1getData", null),
             ("api.example/noauth/key/(?<ApiKey>[^/]+)", "V2getKeyData", null),
@@ -160,7 +160,7 @@ namespace ApiServer
             {
                 int status = (e as Refused)?.Status ?? 400;
                 return auth ? Json(status, new JObject { ["error"] = new JObject { ["code"] = status, ["message"] = e.Message } })
-                    : v20 ? Json(status == 401 ? 401 : 200, new JObject { ["Success"] = false, ["Message"] = e.Message, ["Data"] = null })
+                    : v20 ? Json(status, new JObject { ["Success"] = false, ["Message"] = e.Message, ["Data"] = null })
                     : Text(status, e.Message);
             }
         }
@@ -175,7 +175,9 @@ namespace ApiServer
             switch (endpoint)
             {
                 case "validateVersion":
-                    return _data["SdkVersions"].Any(v => (string)v == S("Version"));
+                case "sdk":
+                    bool supported = _data["SdkVersions"].Values<string>().Contains(S("Version"));
+                    return supported || endpoint == "validateVersion" ? supported : $"SDK version {S("Version")} is not supported";
                 case "V1getStore":
                 case "V1getData":
                     return Find(Store(key, S("Code"))["V1"], endpoint[5..], "document");
