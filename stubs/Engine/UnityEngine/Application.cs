@@ -36,11 +36,8 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) => Application.Write(LogType.Log, message);
-        public static void Log(object message, Object context) => Log(message);
         public static void LogWarning(object message) => Application.Write(LogType.Warning, message);
-        public static void LogWarning(object message, Object context) => LogWarning(message);
         public static void LogError(object message) => Application.Write(LogType.Error, message);
-        public static void LogError(object message, Object context) => LogError(message);
         public static void LogException(Exception exception) => Application.Write(LogType.Exception, $"{exception.GetType().Name}: {exception.Message}", exception.StackTrace);
 
         public static void Assert(bool condition)
@@ -59,19 +56,14 @@ namespace UnityEngine
         static readonly Dictionary<string, object> s_Values = new Dictionary<string, object>();
 
         public static bool HasKey(string key) => s_Values.ContainsKey(key);
-        public static void DeleteKey(string key) => s_Values.Remove(key);
         public static void DeleteAll() => s_Values.Clear();
-        public static void Save() { }
 
         public static void SetInt(string key, int value) => s_Values[key] = value;
         public static void SetFloat(string key, float value) => s_Values[key] = value;
-        public static void SetString(string key, string value) => s_Values[key] = value;
 
         public static int GetInt(string key) => GetInt(key, 0);
         public static int GetInt(string key, int defaultValue) => s_Values.TryGetValue(key, out var v) && v is int i ? i : defaultValue;
         public static float GetFloat(string key) => GetFloat(key, 0);
         public static float GetFloat(string key, float defaultValue) => s_Values.TryGetValue(key, out var v) && v is float f ? f : defaultValue;
-        public static string GetString(string key) => GetString(key, "");
-        public static string GetString(string key, string defaultValue) => s_Values.TryGetValue(key, out var v) && v is string s ? s : defaultValue;
     }
 }

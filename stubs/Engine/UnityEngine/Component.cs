@@ -136,8 +136,6 @@ namespace UnityEngine
                 if (c.m_Owner == (object)this)
                     c.m_Done = true;
         }
-
-        public static void print(object message) => Debug.Log(message);
     }
 
     public class ScriptableObject : Object

@@ -31,8 +31,6 @@ namespace UnityEngine
             set { if (this is Component c) c.gameObject.name = value; else m_Name = value; }
         }
 
-        public int GetInstanceID() => m_InstanceID;
-
         public override string ToString() => $"{name} ({GetType().FullName})";
         public override int GetHashCode() => m_InstanceID;
         public override bool Equals(object other) => other is Object o ? this == o : other == null && m_Destroyed;

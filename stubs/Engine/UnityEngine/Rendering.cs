@@ -10,7 +10,6 @@ namespace UnityEngine
     public sealed class Mesh : Object
     {
         [SerializeField] Vector3[] m_Vertices = new Vector3[0];
-        [SerializeField] int[] m_Triangles = new int[0];
         [SerializeField] Bounds m_Bounds;
 
         /// <summary>A copy, as in Unity; setting the vertices recalculates the bounds.</summary>
@@ -20,8 +19,6 @@ namespace UnityEngine
             set { m_Vertices = (Vector3[])value.Clone(); RecalculateBounds(); }
         }
 
-        public int vertexCount => m_Vertices.Length;
-        public int[] triangles { get => (int[])m_Triangles.Clone(); set => m_Triangles = (int[])value.Clone(); }
         public Bounds bounds { get => m_Bounds; set => m_Bounds = value; }
 
         public void RecalculateBounds()
@@ -107,13 +104,11 @@ namespace UnityEngine
                 foreach (var pair in m_Block.m_Values)
                     dest.m_Values[pair.Key] = pair.Value;
         }
-
-        public bool HasPropertyBlock() => m_Block != null && !m_Block.isEmpty;
     }
 
     public class MeshRenderer : Renderer { }
 
-    /// <summary>Named float, vector and texture values: what Material and MaterialPropertyBlock hold.</summary>
+    /// <summary>Named float and vector values: what Material and MaterialPropertyBlock hold.</summary>
     internal static class PropertyValues
     {
         internal static float Float(Dictionary<string, object> values, string name) =>
@@ -134,33 +129,26 @@ namespace UnityEngine
     {
         internal readonly Dictionary<string, object> m_Values = new Dictionary<string, object>();
 
-        public Material(Shader shader) { this.shader = shader; }
+        public Material(Shader shader) { }
 
         public Material(Material source)
         {
             name = source.name;
-            shader = source.shader;
             foreach (var pair in source.m_Values)
                 m_Values[pair.Key] = pair.Value;
         }
 
         internal override Object CloneAsset() => new Material(this);
 
-        public Shader shader { get; set; }
-        public Color color { get => GetColor("_Color"); set => SetColor("_Color", value); }
-        public Texture mainTexture { get => GetTexture("_MainTex"); set => SetTexture("_MainTex", value); }
-
         public bool HasProperty(string name) => m_Values.ContainsKey(name);
         public float GetFloat(string name) => PropertyValues.Float(m_Values, name);
         public int GetInt(string name) => (int)GetFloat(name);
         public Vector4 GetVector(string name) => PropertyValues.Vector(m_Values, name);
         public Color GetColor(string name) => GetVector(name);
-        public Texture GetTexture(string name) => m_Values.TryGetValue(name, out var v) ? v as Texture : null;
         public void SetFloat(string name, float value) => m_Values[name] = value;
         public void SetInt(string name, int value) => m_Values[name] = (float)value;
         public void SetVector(string name, Vector4 value) => m_Values[name] = value;
         public void SetColor(string name, Color value) => m_Values[name] = (Vector4)value;
-        public void SetTexture(string name, Texture value) => m_Values[name] = value;
     }
 
     public sealed class MaterialPropertyBlock
@@ -170,7 +158,6 @@ namespace UnityEngine
         public MaterialPropertyBlock() { m_Values = new Dictionary<string, object>(); }
         internal MaterialPropertyBlock(Dictionary<string, object> values) { m_Values = new Dictionary<string, object>(values); }
 
-        public bool isEmpty => m_Values.Count == 0;
         public void Clear() => m_Values.Clear();
         public float GetFloat(string name) => PropertyValues.Float(m_Values, name);
         public int GetInt(string name) => (int)GetFloat(name);

@@ -6,8 +6,6 @@ using UnityEngine.SceneManagement;
 
 namespace UnityEngine
 {
-    public enum Space { World, Self }
-
     public class Transform : Component, IEnumerable
     {
         [SerializeField] internal Vector3 m_LocalPosition;
@@ -97,13 +95,6 @@ namespace UnityEngine
             rotation = q * rotation;
         }
 
-        public void Rotate(Vector3 eulers, Space relativeTo = Space.Self)
-        {
-            Quaternion q = Quaternion.Euler(eulers);
-            if (relativeTo == Space.Self) localRotation = m_LocalRotation * q;
-            else rotation = q * rotation;
-        }
-
         public Transform parent { get => m_Parent; set => SetParent(value); }
         public Transform root { get { Transform t = this; while (t.m_Parent is object) t = t.m_Parent; return t; } }
         public int childCount => m_Children.Count;
@@ -148,8 +139,6 @@ namespace UnityEngine
 
         List<Transform> Siblings => m_Parent?.m_Children ?? gameObject.scene.Data?.RootTransforms;
 
-        public int GetSiblingIndex() => Siblings?.IndexOf(this) ?? 0;
-
         public void SetSiblingIndex(int index)
         {
             List<Transform> siblings = Siblings;
@@ -159,7 +148,6 @@ namespace UnityEngine
         }
 
         public void SetAsFirstSibling() => SetSiblingIndex(0);
-        public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
 
         public bool IsChildOf(Transform parent)
         {

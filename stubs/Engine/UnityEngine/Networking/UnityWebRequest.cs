@@ -23,7 +23,6 @@ namespace UnityEngine.Networking
         public long Code, Received, Expected = -1;
         public string Reason, Error;
         public byte[] Body;
-        public readonly Dictionary<string, string> ResponseHeaders = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
         public Task Task;
 
         public static string Redirect(string url)
@@ -74,8 +73,6 @@ namespace UnityEngine.Networking
                     else
                         message.Headers.TryAddWithoutValidation(name, value);
                 using HttpResponseMessage response = await s_Client.SendAsync(message, HttpCompletionOption.ResponseHeadersRead);
-                foreach (var header in response.Headers.Concat(response.Content.Headers))
-                    ResponseHeaders[header.Key] = string.Join(", ", header.Value);
                 Expected = response.Content.Headers.ContentLength ?? -1;
                 var buffer = new MemoryStream();
                 using (Stream stream = await response.Content.ReadAsStreamAsync())
@@ -131,9 +128,6 @@ namespace UnityEngine.Networking
         public static UnityWebRequest Post(string uri, string postData) =>
             MakePost(uri, string.IsNullOrEmpty(postData) ? null : Encoding.UTF8.GetBytes(WebUtility.UrlEncode(postData)), "application/x-www-form-urlencoded");
 
-        public static UnityWebRequest Post(string uri, string postData, string contentType) =>
-            MakePost(uri, string.IsNullOrEmpty(postData) ? null : Encoding.UTF8.GetBytes(postData), contentType);
-
         public static UnityWebRequest Post(string uri, Dictionary<string, string> formFields) =>
             MakePost(uri, Encoding.UTF8.GetBytes(string.Join("&", formFields.Select(f => WebUtility.UrlEncode(f.Key) + "=" + WebUtility.UrlEncode(f.Value)))), "application/x-www-form-urlencoded");
 
@@ -146,8 +140,6 @@ namespace UnityEngine.Networking
         public static UnityWebRequest Put(string uri, string bodyData) => Put(uri, Encoding.UTF8.GetBytes(bodyData));
 
         public void SetRequestHeader(string name, string value) => m_Headers[name] = value;
-        public string GetRequestHeader(string name) => m_Headers.TryGetValue(name, out var v) ? v : null;
-        public string GetResponseHeader(string name) => m_Transfer != null && isDone && m_Transfer.ResponseHeaders.TryGetValue(name, out var v) ? v : null;
 
         public UnityWebRequestAsyncOperation SendWebRequest()
         {
@@ -168,7 +160,6 @@ namespace UnityEngine.Networking
             : m_Transfer.Error ?? (m_Transfer.Code >= 400 ? $"HTTP/1.1 {m_Transfer.Code} {m_Transfer.Reason}" : null);
 
         public long responseCode => isDone ? m_Transfer.Code : 0;
-        public ulong downloadedBytes => (ulong)(m_Transfer?.Received ?? 0);
 
         public float downloadProgress => m_Transfer == null ? -1 : isDone ? 1
             : m_Transfer.Expected > 0 ? (float)m_Transfer.Received / m_Transfer.Expected : 0;
@@ -178,13 +169,7 @@ namespace UnityEngine.Networking
 
     public class UnityWebRequestAsyncOperation : AsyncOperation
     {
-        internal UnityWebRequestAsyncOperation(UnityWebRequest request)
-        {
-            webRequest = request;
-            m_IsDone = () => request.isDone;
-        }
-
-        public UnityWebRequest webRequest { get; }
+        internal UnityWebRequestAsyncOperation(UnityWebRequest request) => m_IsDone = () => request.isDone;
     }
 
     public abstract class DownloadHandler : IDisposable
@@ -241,7 +226,6 @@ namespace UnityEngine
         public Texture2D texture => Texture2D.PngSize(bytes) is (int w, int h) ? new Texture2D(w, h) : null;
 
         public static string EscapeURL(string s) => System.Net.WebUtility.UrlEncode(s);
-        public static string UnEscapeURL(string s) => System.Net.WebUtility.UrlDecode(s);
 
         public void Dispose() { }
     }

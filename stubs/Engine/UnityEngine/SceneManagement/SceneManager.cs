@@ -19,8 +19,6 @@ namespace UnityEngine.SceneManagement
         public string path => Data?.Path ?? "";
         public bool isLoaded => Data?.Loaded ?? false;
         public bool isDirty => Data?.Dirty ?? false;
-        public int buildIndex => -1;
-        public int rootCount => Data?.RootTransforms.Count ?? 0;
         public bool IsValid() => Data != null;
 
         public GameObject[] GetRootGameObjects() => Data?.RootTransforms.Select(t => t.gameObject).ToArray() ?? new GameObject[0];
@@ -61,7 +59,6 @@ namespace UnityEngine.SceneManagement
         public static Scene GetSceneAt(int index) => new Scene(s_Loaded[index]);
         public static Scene GetActiveScene() => new Scene(s_Active);
         public static Scene GetSceneByPath(string scenePath) => new Scene(s_Loaded.FirstOrDefault(h => s_Scenes[h].Path == scenePath));
-        public static Scene GetSceneByName(string name) => new Scene(s_Loaded.FirstOrDefault(h => s_Scenes[h].Name == name));
 
         public static bool SetActiveScene(Scene scene)
         {
@@ -123,12 +120,13 @@ namespace UnityEngine.SceneManagement
 
         internal static void RemoveRoot(GameObject go) => Find(go.m_Scene)?.RootTransforms.Remove(go.transform);
 
-        /// <summary>Drops every scene and makes one new, empty, active scene.</summary>
+        /// <summary>Drops every scene and the scene-change listeners, and makes one new, empty, active scene.</summary>
         internal static void Reset()
         {
             s_Scenes.Clear();
             s_Loaded.Clear();
             s_DontDestroy = 0;
+            activeSceneChanged = null;
             s_Active = AddScene("", "").handle;
         }
     }

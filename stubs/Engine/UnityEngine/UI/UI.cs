@@ -14,7 +14,6 @@ namespace UnityEngine.EventSystems
         protected virtual void OnDestroy() { }
         protected virtual void OnRectTransformDimensionsChange() { }
 
-        public virtual bool IsActive() => isActiveAndEnabled;
         public bool IsDestroyed() => this == null;
     }
 }
@@ -46,25 +45,16 @@ namespace UnityEngine.UI
         public virtual bool raycastTarget { get => m_RaycastTarget; set => m_RaycastTarget = value; }
         public virtual Material material { get => m_Material != null ? m_Material : defaultMaterial; set => m_Material = value; }
         public virtual Material materialForRendering => material;
-        public virtual Texture mainTexture => null;
         public RectTransform rectTransform => transform as RectTransform;
-
-        public virtual void SetAllDirty() { }
     }
 
-    public abstract class MaskableGraphic : Graphic
-    {
-        [SerializeField] private bool m_Maskable = true;
-
-        public bool maskable { get => m_Maskable; set => m_Maskable = value; }
-    }
+    public abstract class MaskableGraphic : Graphic { }
 
     public class Image : MaskableGraphic
     {
         [SerializeField] private Sprite m_Sprite;
 
         public Sprite sprite { get => m_Sprite; set => m_Sprite = value; }
-        public override Texture mainTexture => m_Sprite != null ? m_Sprite.texture : null;
     }
 
     public class RawImage : MaskableGraphic
@@ -72,7 +62,6 @@ namespace UnityEngine.UI
         [SerializeField] private Texture m_Texture;
 
         public Texture texture { get => m_Texture; set => m_Texture = value; }
-        public override Texture mainTexture => m_Texture;
     }
 
     public class Text : MaskableGraphic
@@ -88,31 +77,27 @@ namespace UnityEngine.UI
     public struct ColorBlock
     {
         [SerializeField] private Color m_NormalColor, m_HighlightedColor, m_PressedColor, m_SelectedColor, m_DisabledColor;
-        [SerializeField] private float m_ColorMultiplier, m_FadeDuration;
+        [SerializeField] private float m_ColorMultiplier;
 
         public Color normalColor { get => m_NormalColor; set => m_NormalColor = value; }
         public Color highlightedColor { get => m_HighlightedColor; set => m_HighlightedColor = value; }
         public Color pressedColor { get => m_PressedColor; set => m_PressedColor = value; }
         public Color selectedColor { get => m_SelectedColor; set => m_SelectedColor = value; }
         public Color disabledColor { get => m_DisabledColor; set => m_DisabledColor = value; }
-        public float colorMultiplier { get => m_ColorMultiplier; set => m_ColorMultiplier = value; }
-        public float fadeDuration { get => m_FadeDuration; set => m_FadeDuration = value; }
 
         public static ColorBlock defaultColorBlock => new ColorBlock
         {
             m_NormalColor = Color.white, m_HighlightedColor = new Color(0.9607843f, 0.9607843f, 0.9607843f),
             m_PressedColor = new Color(0.78431374f, 0.78431374f, 0.78431374f), m_SelectedColor = new Color(0.9607843f, 0.9607843f, 0.9607843f),
-            m_DisabledColor = new Color(0.78431374f, 0.78431374f, 0.78431374f, 0.5f), m_ColorMultiplier = 1, m_FadeDuration = 0.1f,
+            m_DisabledColor = new Color(0.78431374f, 0.78431374f, 0.78431374f, 0.5f), m_ColorMultiplier = 1,
         };
     }
 
     public class Selectable : UIBehaviour
     {
         [SerializeField] private ColorBlock m_Colors = ColorBlock.defaultColorBlock;
-        [SerializeField] private bool m_Interactable = true;
 
         public ColorBlock colors { get => m_Colors; set => m_Colors = value; }
-        public bool interactable { get => m_Interactable; set => m_Interactable = value; }
     }
 
     public class Toggle : Selectable
@@ -134,17 +119,13 @@ namespace UnityEngine.UI
                 onValueChanged.Invoke(value);
             }
         }
-
-        public void SetIsOnWithoutNotify(bool value) => m_IsOn = value;
     }
 
     public class Shadow : UIBehaviour
     {
         [SerializeField] private Color m_EffectColor = new Color(0f, 0f, 0f, 0.5f);
-        [SerializeField] private Vector2 m_EffectDistance = new Vector2(1f, -1f);
 
         public Color effectColor { get => m_EffectColor; set => m_EffectColor = value; }
-        public Vector2 effectDistance { get => m_EffectDistance; set => m_EffectDistance = value; }
     }
 
     public class Outline : Shadow { }
@@ -196,14 +177,5 @@ namespace UnityEngine.UI
 
     [RequireComponent(typeof(RectTransform))]
     [DisallowMultipleComponent]
-    public class AspectRatioFitter : UIBehaviour
-    {
-        public enum AspectMode { None, WidthControlsHeight, HeightControlsWidth, FitInParent, EnvelopeParent }
-
-        [SerializeField] private AspectMode m_AspectMode = AspectMode.None;
-        [SerializeField] private float m_AspectRatio = 1;
-
-        public AspectMode aspectMode { get => m_AspectMode; set => m_AspectMode = value; }
-        public float aspectRatio { get => m_AspectRatio; set => m_AspectRatio = value; }
-    }
+    public class AspectRatioFitter : UIBehaviour { }
 }
