@@ -51,10 +51,8 @@ namespace UnityEngine
                     return null;
                 if (stored == typeof(GameObject))
                 {
-                    var go = new GameObject(name);
-                    SceneManager.RemoveRoot(go);
-                    go.m_Scene = 0;
-                    asset = go;
+                    asset = new GameObject(name);
+                    SceneManager.MakeAsset((GameObject)asset);
                 }
                 else if (stored == typeof(TextAsset))
                     asset = new TextAsset((string)entry["text"] ?? "");

@@ -129,6 +129,7 @@ namespace UnityEngine
     {
         internal readonly Dictionary<string, object> m_Values = new Dictionary<string, object>();
 
+        internal Material() { }
         public Material(Shader shader) { }
 
         public Material(Material source)

@@ -120,6 +120,13 @@ namespace UnityEngine.SceneManagement
 
         internal static void RemoveRoot(GameObject go) => Find(go.m_Scene)?.RootTransforms.Remove(go.transform);
 
+        /// <summary>Takes a root object out of every scene, as an asset (a prefab) is.</summary>
+        internal static void MakeAsset(GameObject go)
+        {
+            RemoveRoot(go);
+            go.m_Scene = 0;
+        }
+
         /// <summary>Drops every scene and the scene-change listeners, and makes one new, empty, active scene.</summary>
         internal static void Reset()
         {
