@@ -33,7 +33,7 @@ namespace VelviNix
             if (from.GetType() != to.GetType()) return;
 
             var type = from.GetType();
-            var typeHierarchy = type.TypeHierarchy();
+            var typeHierarchy = TypeHierarchy(type);
 
             bool typeIsDefined = TypeCopiers.ContainsKey(type);
             bool typeIsUnityComponent = type.IsSubclassOf(typeof(UnityEngine.Component));
