@@ -81,9 +81,18 @@ namespace UnityEngine
             Vector3 f = forward.normalized;
             if (f == Vector3.zero) return identity;
             Vector3 r = Vector3.Cross(upwards, f).normalized;
-            if (r == Vector3.zero) r = Vector3.Cross(Math.Abs(f.y) < 0.9f ? Vector3.up : Vector3.right, f).normalized;
+            // Unity turns the forward axis onto a forward parallel to upwards by the shortest arc.
+            if (r == Vector3.zero) return FromToRotation(Vector3.forward, f);
             Vector3 u = Vector3.Cross(f, r);
             return FromAxes(r, u, f);
+        }
+
+        public static Quaternion FromToRotation(Vector3 fromDirection, Vector3 toDirection)
+        {
+            Vector3 a = fromDirection.normalized, b = toDirection.normalized, c = Vector3.Cross(a, b);
+            float d = Vector3.Dot(a, b);
+            if (d < -0.999999f) return AngleAxis(180, Vector3.Cross(Math.Abs(a.x) < 0.9f ? Vector3.right : Vector3.up, a));
+            return new Quaternion(c.x, c.y, c.z, 1 + d).normalized;
         }
 
         public static Quaternion LookRotation(Vector3 forward) => LookRotation(forward, Vector3.up);
