@@ -361,23 +361,7 @@ namespace UnityEditor
             type.IsPrimitive || type.IsEnum || type == typeof(string) || typeof(Object).IsAssignableFrom(type) ||
             type.IsValueType && type.Namespace == "UnityEngine";
 
-        private static bool IsSerializable(Type type, bool element = false)
-        {
-            var item = ElementType(type);
-            if (item != null) return !element && IsSerializable(item, true);
-            return IsLeaf(type) || !type.IsAbstract && !type.IsInterface && type.Attributes.HasFlag(TypeAttributes.Serializable) &&
-                !typeof(Delegate).IsAssignableFrom(type);
-        }
-
-        /// <summary>Unity's rule: instance fields, base classes first, public or [SerializeField], not [NonSerialized] or readonly.</summary>
-        private static IEnumerable<FieldInfo> Fields(Type type)
-        {
-            var chain = new Stack<Type>();
-            for (var t = type; t != null && t != typeof(object) && !EngineBases.Contains(t); t = t.BaseType) chain.Push(t);
-            return chain.SelectMany(t => t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic |
-                                                     BindingFlags.DeclaredOnly))
-                        .Where(f => !f.IsInitOnly && !f.IsNotSerialized && (f.IsPublic || f.IsDefined(typeof(SerializeField), true)) &&
-                                    IsSerializable(f.FieldType));
-        }
+        /// <summary>The serialized fields, leaving out the engine base classes' hidden ones (m_Enabled...).</summary>
+        private static IEnumerable<FieldInfo> Fields(Type type) => Serializer.Fields(type).Where(f => !EngineBases.Contains(f.DeclaringType));
     }
 }

@@ -10,6 +10,9 @@ namespace UnityEditorInternal
 
         public static bool GetIsInspectorExpanded(Object obj) => !Expanded.TryGetValue(obj, out var expanded) || expanded;
 
-        public static void SetIsInspectorExpanded(Object obj, bool isExpanded) => Expanded[obj] = isExpanded;
+        public static void SetIsInspectorExpanded(Object obj, bool isExpanded)
+        {
+            if (obj != null) Expanded[obj] = isExpanded;
+        }
     }
 }
