@@ -103,11 +103,12 @@ public class ResponsiveTests
         GUIHost.Set("[✗] _16x9", true);
         GUIHost.Set("Enabled", true);
         Inspect.Draw(editor);
+        scaler.matchWidthOrHeight = 0.5f;
         GUIHost.Set("Reference Resolution", true);
         GUIHost.Set("", new Vector2(800, 600));
         Assert.Contains("[--] _16x9", Inspect.Draw(editor).Labels());
         Assert.Contains("[✓] _16x9", Inspect.Draw(editor).Labels());
-        Assert.Equal(new Vector2(800, 600), scaler.referenceResolution);
+        Assert.Equal((new Vector2(800, 600), 0.5f), (scaler.referenceResolution, scaler.matchWidthOrHeight));
     }
 
     [Fact]

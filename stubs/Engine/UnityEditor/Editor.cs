@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
-using UnityEngine.StandIn;
 using Object = UnityEngine.Object;
 
 namespace UnityEditor
@@ -40,9 +39,7 @@ namespace UnityEditor
 
         public virtual void OnInspectorGUI() => DrawDefaultInspector();
 
-        protected virtual void OnHeaderGUI() => GUIHost.Draw("Header", target.name);
-
-        public void DrawHeader() => OnHeaderGUI();
+        protected virtual void OnHeaderGUI() { }
 
         public bool DrawDefaultInspector()
         {

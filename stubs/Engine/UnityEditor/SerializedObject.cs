@@ -25,8 +25,6 @@ namespace UnityEditor
 
         public Object targetObject { get; }
 
-        public bool hasModifiedProperties => Root.Changed;
-
         /// <summary>Reads the target again; edits not applied are dropped.</summary>
         public void Update() => Root = Node.Read(targetObject);
 
@@ -62,8 +60,6 @@ namespace UnityEditor
 
         public string name => N.Name;
         public string displayName => Nicify(N.Name);
-        public bool isArray => N.IsArray;
-        public bool hasChildren => N.Kids?.Count > 0;
 
         public bool isExpanded
         {
@@ -74,8 +70,6 @@ namespace UnityEditor
                 else serializedObject.Expanded.Remove(propertyPath);
             }
         }
-
-        public SerializedProperty Copy() => new SerializedProperty(serializedObject, propertyPath);
 
         public SerializedProperty FindPropertyRelative(string relativePropertyPath) =>
             serializedObject.FindProperty(propertyPath + "." + relativePropertyPath);
@@ -130,12 +124,6 @@ namespace UnityEditor
             set => Set(value);
         }
 
-        public long longValue
-        {
-            get => Convert.ToInt64(N.Value);
-            set => Set(value);
-        }
-
         public float floatValue
         {
             get => Convert.ToSingle(N.Value);
@@ -165,26 +153,6 @@ namespace UnityEditor
             get => N.Value as Object == null ? null : (Object)N.Value;
             set => Set(value);
         }
-
-        public Vector2 vector2Value
-        {
-            get => (Vector2)N.Value;
-            set => Set(value);
-        }
-
-        public Vector3 vector3Value
-        {
-            get => (Vector3)N.Value;
-            set => Set(value);
-        }
-
-        public Color colorValue
-        {
-            get => (Color)N.Value;
-            set => Set(value);
-        }
-
-        internal object boxedValue => N.Value;
 
         internal void Set(object value)
         {
