@@ -67,11 +67,11 @@ public class HelperTests
     }
 
     [Fact]
-    public void MainThreadDispatcherRunsActionsQueuedFromAnotherThreadOnTheNextEditorUpdate()
+    public async Task MainThreadDispatcherRunsActionsQueuedFromAnotherThreadOnTheNextEditorUpdate()
     {
         var enqueue = EditorMainThreadDispatcher.GetEnqueuer();
         int? ranOn = null;
-        Task.Run(() => enqueue(() => ranOn = Environment.CurrentManagedThreadId)).Wait();
+        await Task.Run(() => enqueue(() => ranOn = Environment.CurrentManagedThreadId));
         Assert.Null(ranOn);
         Host.Frame();
         Assert.Equal(Environment.CurrentManagedThreadId, ranOn);
