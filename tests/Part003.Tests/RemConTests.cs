@@ -15,8 +15,7 @@ public class RemConTests : IDisposable
     public RemConTests()
     {
         Inspect.Reset();
-        Host.TemporaryCachePath = Path.Combine(dir, "temp");
-        Host.PersistentDataPath = Path.Combine(dir, "data");
+        Host.TemporaryCachePath = Host.PersistentDataPath = dir;
     }
 
     public void Dispose() => Directory.Delete(dir, true);
