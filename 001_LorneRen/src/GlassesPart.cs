@@ -119,3 +119,12 @@ public class LensPart : GlassesPart, IAssetBundleEntry {
 
     public Color Color;
 }
+
+/// <summary>
+/// The lens colours of the parts catalogue, keyed by id.
+/// </summary>
+[Serializable]
+public class LensParts {
+    public int AssetBundleVersion;
+    public Dictionary<string, LensPart> Colors;
+}

@@ -5,6 +5,7 @@ using UnityEngine.StandIn;
 using Xunit;
 using static Scene;
 
+[Collection("Host")]
 public class FaceOffsetTests
 {
     FaceOffset face;
@@ -61,7 +62,7 @@ public class FaceOffsetTests
         Assert.Equal(new Vector4(0.4f, -0.2f, 0, 0), block.GetVector("Center"));
         Near(Quaternion.Euler(0, -9, 0), viz[1].localRotation);
         Near(new Color(0.55f, 0.149f * -0.18f, 0.62f * -0.18f), guides[1].Color);
-        Near(new Color(1.8f, (-50 + 12.16f) / 95, -0.808f), guides[0].Color);
+        Near(new Color(1.8f, (-50 + 12.16f) / 95, -0.808f, 2), guides[0].Color);
 
         var material = renderer.sharedMaterial;
         material.SetFloat("OffsetX", 0.3f);

@@ -3,6 +3,7 @@ using UnityEngine.StandIn;
 using Xunit;
 using static Scene;
 
+[Collection("Host")]
 public class GlassesAssemblyTests
 {
     static readonly Vector3 FrameMin = new(-0.5f, -0.25f, 0.15f), FrameMax = new(0.7f, 0.25f, 0.25f);

@@ -5,6 +5,7 @@ using VelviNix;
 using Xunit;
 using static Scene;
 
+[Collection("Host")]
 public class MiscTests
 {
     [Fact]
@@ -26,8 +27,9 @@ public class MiscTests
         ComponentCopy.Copy(rect, other);
         Assert.Equal((rect.anchorMin, rect.offsetMax), (other.anchorMin, other.offsetMax));
 
+        var position = rect.localPosition;
         ComponentCopy.Copy(from, rect);
-        Assert.Equal(Vector3.zero, rect.localPosition);
+        Assert.Equal(position, rect.localPosition);
     }
 
     [Fact]

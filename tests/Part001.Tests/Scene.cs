@@ -3,9 +3,6 @@ using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-// The engine stand-in's host is one static state, so the tests run one at a time.
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
-
 static class Scene
 {
     public static GameObject Meshed(string name, Transform parent, Vector3 min, Vector3 max, params string[] materials)
