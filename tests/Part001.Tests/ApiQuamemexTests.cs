@@ -48,7 +48,8 @@ public class ApiQuamemexTests : ApiServerFixture
     public void KeyDataBaseModelsAndStoreAppData()
     {
         V2.KeyData key = Get(V2.GetKeyData(Read));
-        Assert.Equal((false, new[] { "DEMO" }), (key.WriteAccess, key.Codes));
+        Assert.False(key.WriteAccess);
+        Assert.Equal(new[] { "DEMO" }, key.Codes);
         Assert.Equal(new[] { "aviator", "round", "panto" }, Get(V2.GetBaseModels(Read)).Keys);
         Assert.Equal("Panto", Get(V2.GetBaseModel(Read, "panto")).Name);
         V2.AppData data = Get(V2.GetStoreAppData(Read, "DEMO"));

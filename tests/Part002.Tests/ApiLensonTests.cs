@@ -48,7 +48,8 @@ public class ApiLensonTests : ApiServerFixture
     public void KeyDataAndBaseModels()
     {
         V2.KeyData key = Get(V2.GetKeyData(Write));
-        Assert.Equal((true, new[] { "DEMO", "OPTIC" }), (key.WriteAccess, key.Codes));
+        Assert.True(key.WriteAccess);
+        Assert.Equal(new[] { "DEMO", "OPTIC" }, key.Codes);
         Assert.Equal(new[] { "aviator", "round", "panto" }, Get(V2.GetBaseModels(Read)).Keys);
         Assert.Equal(3, Get(V2.GetBaseModel(Read, "round")).AssetBundleVersion);
     }
