@@ -113,14 +113,13 @@ namespace ApiServer
             int q = url.IndexOf('?');
             string path = Uri.UnescapeDataString(url[1..(q < 0 ? url.Length : q)]);
             NameValueCollection query = HttpUtility.ParseQueryString(q < 0 ? "" : url[q..]);
-            (int status, string type, byte[] answer) reply = Stored(request.HttpMethod, path, query["signature"], body.ToArray(), request.ContentType);
+            (int status, string type, byte[] answer) reply;
             lock (_data)
-                foreach (var route in Routes)
-                    if (route.Path.Match(path) is { Success: true } match)
-                    {
-                        reply = Call(route.Endpoint ?? match.Groups["Endpoint"].Value, () => Args(body.ToArray(), route.BodyAs, query, match), path.StartsWith("functions."), request.Headers["Authorization"]);
-                        break;
-                    }
+            {
+                var (route, match) = Routes.Select(r => (r, r.Path.Match(path))).FirstOrDefault(r => r.Item2.Success);
+                reply = match == null ? Stored(request.HttpMethod, path, query["signature"], body.ToArray(), request.ContentType)
+                    : Call(route.Endpoint ?? match.Groups["Endpoint"].Value, () => Args(body.ToArray(), route.BodyAs, query, match), path.StartsWith("functions."), request.Headers["Authorization"]);
+            }
             context.Response.StatusCode = reply.status;
             context.Response.ContentType = reply.type;
             context.Response.OutputStream.Write(reply.answer);
