@@ -145,11 +145,9 @@ namespace UnityEngine
         public float GetFloat(string name) => PropertyValues.Float(m_Values, name);
         public int GetInt(string name) => (int)GetFloat(name);
         public Vector4 GetVector(string name) => PropertyValues.Vector(m_Values, name);
-        public Color GetColor(string name) => GetVector(name);
         public void SetFloat(string name, float value) => m_Values[name] = value;
         public void SetInt(string name, int value) => m_Values[name] = (float)value;
         public void SetVector(string name, Vector4 value) => m_Values[name] = value;
-        public void SetColor(string name, Color value) => m_Values[name] = (Vector4)value;
     }
 
     public sealed class MaterialPropertyBlock
@@ -161,11 +159,8 @@ namespace UnityEngine
 
         public void Clear() => m_Values.Clear();
         public float GetFloat(string name) => PropertyValues.Float(m_Values, name);
-        public int GetInt(string name) => (int)GetFloat(name);
         public Vector4 GetVector(string name) => PropertyValues.Vector(m_Values, name);
-        public Color GetColor(string name) => GetVector(name);
         public void SetFloat(string name, float value) => m_Values[name] = value;
-        public void SetInt(string name, int value) => m_Values[name] = (float)value;
         public void SetVector(string name, Vector4 value) => m_Values[name] = value;
         public void SetColor(string name, Color value) => m_Values[name] = (Vector4)value;
     }
