@@ -24,7 +24,6 @@ namespace TMPro
         [SerializeField] protected VerticalAlignmentOptions m_VerticalAlignment = VerticalAlignmentOptions.Top;
 
         public virtual string text { get => m_text; set => m_text = value; }
-        public float fontSize { get => m_fontSize; set => m_fontSize = value; }
 
         /// <summary>Setting a font also takes the font's own material, as TMP does.</summary>
         public TMP_FontAsset font

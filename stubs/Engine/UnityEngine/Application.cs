@@ -13,7 +13,6 @@ namespace UnityEngine
 
         public static bool isPlaying => Host.IsPlaying;
         public static RuntimePlatform platform => Host.Platform;
-        public static bool isEditor => platform == RuntimePlatform.WindowsEditor || platform == RuntimePlatform.OSXEditor || platform == RuntimePlatform.LinuxEditor;
         public static string streamingAssetsPath => Host.StreamingAssetsPath;
         public static string persistentDataPath => Host.PersistentDataPath;
         public static string temporaryCachePath => Host.TemporaryCachePath;

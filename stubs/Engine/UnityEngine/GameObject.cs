@@ -74,7 +74,7 @@ namespace UnityEngine
                     return null;
                 }
             foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
-                foreach (Type required in new[] { r.m_Type0, r.m_Type1, r.m_Type2 })
+                foreach (Type required in new[] { r.m_Type0, r.m_Type1 })
                     if (required != null && GetComponent(required) == null)
                         AddComponent(required);
             Component c = AddRaw(type);
@@ -117,17 +117,6 @@ namespace UnityEngine
                     Walk(child);
             }
             Walk(transform);
-            return found.ToArray();
-        }
-
-        public T GetComponentInParent<T>(bool includeInactive = false) => GetComponentsInParent<T>(includeInactive).FirstOrDefault();
-
-        public T[] GetComponentsInParent<T>(bool includeInactive = false)
-        {
-            var found = new List<T>();
-            for (Transform t = transform; t is object; t = t.m_Parent)
-                if (includeInactive || t.gameObject.activeInHierarchy)
-                    found.AddRange(t.gameObject.m_Components.OfType<T>());
             return found.ToArray();
         }
 

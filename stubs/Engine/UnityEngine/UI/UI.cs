@@ -13,8 +13,6 @@ namespace UnityEngine.EventSystems
         protected virtual void OnDisable() { }
         protected virtual void OnDestroy() { }
         protected virtual void OnRectTransformDimensionsChange() { }
-
-        public bool IsDestroyed() => this == null;
     }
 }
 
