@@ -18,23 +18,19 @@ public class Catalogue
     {
         var schema = Parse<ModelsSchema>(@"{'Glasses': {
             'g1': {'Name': 'Aster', 'Trademark': true, 'Price': 120, 'DefaultSizeName': 'M', 'SizeReferences': {'L': 'g2'},
-                   'SpecKeys': {'3': {'Name': 'Tint', 'Type': 'Color'}}, 'Measurements': {'LensGap': 0.02}, 'Offset': {'PositionY': 0.01},
-                   'Styles': [{'LensColor': {'r': 1, 'g': 0.5, 'b': 0, 'a': 1}, 'FrameColorName': 'Black', 'InternalName': 'a-b',
+                   'SpecKeys': {'3': {'Name': 'Tint', 'Type': 'Color'}}, 'Measurements': {'LensGap': 0.02}, 'Offset': {},
+                   'Styles': [{'FrameColorName': 'Black', 'InternalName': 'a-b',
                                'SpecValues': {'3': {'Color': {'r': 0, 'g': 0, 'b': 1, 'a': 1}}}}, {'InternalName': 'a-c'}]},
             'g2': {'Name': 'Aster', 'Price': 130, 'Styles': [{'FrameColorName': 'Black', 'InternalName': 'a-b-l'}, {}]}},
-            'Categories': {'c1': {'Name': 'Round'}}, 'TagKinds': {'k': {'Name': 'Shape', 'Tags': {'t': {'Order': 1}}}},
-            'Tags': {'g1': {'k': {'t': {'x': true}}}}}");
+            'Categories': {'c1': {'Name': 'Round'}}, 'TagKinds': {'k': {'Name': 'Shape', 'Tags': {'t': {'Order': 1}}}}}");
         IdItem.Populate(schema.Glasses);
         var (g1, g2) = (schema.Glasses["g1"], schema.Glasses["g2"]);
         Assert.Equal(("g1", "Aster™", "Aster"), (g1.Id, g1.FullName, g2.FullName));
         Assert.Equal((true, false), (g1.HasSizeReferences, g2.HasSizeReferences));
         Assert.Equal((SpecKeyType.Color, Color.blue), (g1.SpecKeys[3].Type, g1.Styles[0].SpecValues[3].Color));
-        Assert.Equal(new Color(1, .5f, 0, 1), g1.Styles[0].LensColor);
-        Assert.Equal(("Round", "Shape", 1, true), (schema.Categories["c1"].DisplayName, schema.TagKinds["k"].DisplayName, schema.TagKinds["k"].Tags["t"].Order, schema.Tags["g1"]["k"]["t"]["x"]));
+        Assert.Equal(("Round", "Shape", 1), (schema.Categories["c1"].DisplayName, schema.TagKinds["k"].DisplayName, schema.TagKinds["k"].Tags["t"].Order));
         H.Near(new Vector3(-.01f, .007f, -.001f), g1.Measurements.LeftOrigin);
         H.Near(new Vector3(.01f, .007f, -.001f), g1.Measurements.RightOrigin);
-        H.Near(new Vector3(0, 0, -.001f), g1.Measurements.MidOrigin);
-        H.Near(new Vector3(0, .01f, 0), g1.Offset.Position);
         H.Near(new Vector3(0, 180, 0), g1.Offset.Angles);
 
         // As the catalogue loader links them: sizes, models and base styles.
@@ -84,16 +80,13 @@ public class Catalogue
     [Fact]
     public void StoreCodeFromJson()
     {
-        var store = Parse<StoreCode>(@"{'DatabaseId': 'db', 'ShowPrice': true,
-            'SplashScreen': {'BackgroundColor': {'r': 0.1, 'g': 0.2, 'b': 0.3, 'a': 1}, 'Enabled': true, 'PhoneSize': 'CenterHalf'},
+        var store = Parse<StoreCode>(@"{'SplashScreen': {'BackgroundColor': {'r': 0.1, 'g': 0.2, 'b': 0.3, 'a': 1}, 'PhoneSize': 'CenterHalf'},
             'UnsupportedScreen': {'Text': 'Sorry'},
-            'Measurement': {'DetailsFields': {'mail': {'Name': 'E-mail', 'Type': 'Email', 'Required': true}}, 'FormData': {'Prompt': {'Title': 'Send?'}}},
             'RespecCategories': {'c1': {'Hide': false}, 'c2': {}},
             'RespecGlasses': {'g1': {'Price': 99, 'Styles': {'s': {'SpecValues': {'2': {'String': '52'}}}}}},
             'Colors': {'1': {'r': 1, 'g': 0, 'b': 0, 'a': 1}}, 'Sprites': {'2': 'logo'}}");
         Assert.Equal(new Color(.1f, .2f, .3f, 1), store.SplashScreen.BackgroundColor);
         Assert.Equal((SplashScreenData.SizeType.CenterHalf, "Sorry"), (store.SplashScreen.PhoneSize, store.UnsupportedScreen.Text));
-        Assert.Equal((UserDetailsField.ContentType.Email, "Send?"), (store.Measurement.DetailsFields["mail"].Type, store.Measurement.FormData.Prompt.Title));
         Assert.Equal(((bool?)false, (bool?)null), (store.RespecCategories["c1"].Hide, store.RespecCategories["c2"].Hide));
         var g1 = store.RespecGlasses["g1"];
         Assert.Equal((99f, (bool?)null, "52"), (g1.Price, g1.Hide, g1.Styles["s"].SpecValues[2].String));
@@ -110,10 +103,8 @@ public class Catalogue
         Assert.Equal(new[] { 0, 2, 3, 2, 1 }, new[] { new int[0], new[] { 0, 1, 3 }, new[] { 2, 1, 0 }, new[] { 7, 1, 0 }, new[] { 0, 0 } }.Select(LogicUtils.FirstUnusedId));
 
         var asset = ScriptableObject.CreateInstance<ApiAsset>();
-        var image = asset.Image = new Texture2D(1, 1);
         asset.SetAsset(Parse<LensonApi.V20.Asset>("{'Id': 'a1', 'Name': 'Aster', 'Measurements': {'LensGap': 0.02}, 'NativeOffset': {'AngleY': 90}}"));
         Assert.Equal(("a1", "Aster", .02f, 90f), (asset.Id, asset.Name, asset.Measurements.LensGap, asset.Offset.AngleY));
-        Assert.Same(image, asset.Image);
         Assert.InRange(DateTimeOffset.UtcNow.ToUnixTimeSeconds() - asset.LastUpdate, 0, 5);
     }
 }

@@ -23,21 +23,14 @@ static class H
     public static object Get(this object o, string name) => Field(o.GetType(), name).GetValue(o);
     public static void SetStatic(Type t, string name, object value) => Field(t, name).SetValue(null, value);
 
-    /// <summary>Fills a serialized field from JSON that names the fields as the serializer does, private ones included.</summary>
+    /// <summary>Fills a serialized field from JSON (' for ") that names the fields as the serializer does, private ones included.</summary>
     public static T SetJson<T>(this T o, string name, string json)
-        => o.Set(name, JsonConvert.DeserializeObject(json, Field(o.GetType(), name).FieldType, new JsonSerializerSettings { ContractResolver = new Fields() }));
+        => o.Set(name, JsonConvert.DeserializeObject(json.Replace('\'', '"'), Field(o.GetType(), name).FieldType, new JsonSerializerSettings { ContractResolver = new Fields() }));
 
     class Fields : DefaultContractResolver
     {
-        protected override List<MemberInfo> GetSerializableMembers(Type t)
-            => t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Cast<MemberInfo>().ToList();
-
-        protected override JsonProperty CreateProperty(MemberInfo m, MemberSerialization s)
-        {
-            var p = base.CreateProperty(m, s);
-            p.Readable = p.Writable = true;
-            return p;
-        }
+        protected override List<MemberInfo> GetSerializableMembers(Type t) => t.GetFields(All & ~BindingFlags.DeclaredOnly & ~BindingFlags.Static).ToList<MemberInfo>();
+        protected override JsonProperty CreateProperty(MemberInfo m, MemberSerialization s) { var p = base.CreateProperty(m, s); p.Writable = true; return p; }
     }
 
     public static GameObject Go(string name, Transform parent = null, Vector3 pos = default)
@@ -48,13 +41,8 @@ static class H
         return g;
     }
 
-    /// <summary>A GameObject with the given components added in order; returns the last.</summary>
-    public static Component With(string name, Transform parent, params Type[] types)
-    {
-        var g = Go(name, parent);
-        return types.Select(g.AddComponent).ToArray().Last();
-    }
+    /// <summary>The last of the components added in order to a new GameObject.</summary>
+    public static Component With(string name, Transform parent, params Type[] types) => types.Select(Go(name, parent).AddComponent).ToArray().Last();
 
     public static void Near(Vector3 a, Vector3 b) => Assert.True(a == b, $"{a} != {b}");
-    public static void Near(Color a, Color b) => Assert.True(a == b, $"{a} != {b}");
 }

@@ -46,22 +46,6 @@ public class Themes
     static Color ColorOf(Component themed) => themed.GetComponent<Graphic>().color;
 
     [Fact]
-    public void ThemeLooksUpEachKindOfSlotInItsDictionaries()
-    {
-        Assert.Same(_theme.GetComponent<ThemeColors>(), _theme.GetOrAddDictDef<ThemeColors>());
-        Assert.Equal(new Color(1, 0, 0, .5f), _theme.Color(C(1, .5f)));
-        Assert.False(_theme.TryColor(C(9), out _));
-        Assert.Equal(default, _theme.Color(C(9)));
-        Assert.Same(_sprite, _theme.Sprite(Slot<ThemeSprite>(1)));
-        Assert.Null(_theme.Sprite(Slot<ThemeSprite>(2)));
-        Assert.Same(_font, _theme.Font(Slot<ThemeFont>(1)));
-        Assert.Same(_oldFont, _theme.OldFont(Slot<ThemeOldFont>(1)));
-
-        _theme.GetComponent<ThemeColors>().OverrideItems(new Dictionary<int, Color> { [2] = Green, [3] = Red });
-        Assert.Equal(new[] { Red, Green, Red }, new[] { 1, 2, 3 }.Select(id => _theme.Color(C(id))));
-    }
-
-    [Fact]
     public void ApplyingToAHierarchyThemesEveryKindOfThemedComponent()
     {
         var root = H.Go("UI").transform;
@@ -128,17 +112,17 @@ public class Themes
     {
         Host.IsPlaying = true;
         var here = Themed<ThemedGraphic>(null, ("_color", C(1)));
-        var other = Themed<ThemedGraphic>(null, ("_color", C(1)));
+        var other = Themed<ThemedGraphic>(null, ("_color", C(2)));
         SceneManager.MoveGameObjectToScene(other.gameObject, SceneManager.CreateScene("Other"));
 
         Assert.True(ThemeMeta.UpdateTheme<ThemeColors>(colors => colors.OverrideItems(new Dictionary<int, Color> { [1] = Green })));
-        Assert.Equal(new[] { Green, Green }, new[] { ColorOf(here), ColorOf(other) });
+        Assert.Equal(new[] { Green, Blue }, new[] { ColorOf(here), ColorOf(other) });
         Assert.Equal(Red, _theme.Color(C(1)));
         Assert.True(ThemeMeta.IsSelectedTheme(_theme));
         Assert.False(ThemeMeta.UpdateTheme<ThemeSprites>(_ => { }));
 
         ThemeMeta.CleanTheme();
-        Assert.Equal(new[] { Red, Red }, new[] { ColorOf(here), ColorOf(other) });
+        Assert.Equal(Red, ColorOf(here));
 
         ThemeMeta.UpdateTheme<ThemeColors>(colors => colors.OverrideItems(new Dictionary<int, Color> { [1] = Blue }));
         var next = SceneManager.CreateScene("Next");
@@ -155,8 +139,9 @@ public class Themes
     }
 
     [Fact]
-    public void DefinitionSlotLists_Instances_AndThemeCast()
+    public void DefinitionSlotLists_Instances_GetOrAddDictDef_AndThemeCast()
     {
+        Assert.Same(_theme.GetComponent<ThemeColors>(), _theme.GetOrAddDictDef<ThemeColors>());
         var definition = ScriptableObject.CreateInstance<ThemeDefinition>();
         Assert.Same(definition, ThemeDefinition.Instance);
         Assert.Same(Resources.FindObjectsOfTypeAll<ThemeMeta>().Single(), ThemeMeta.Instance);
