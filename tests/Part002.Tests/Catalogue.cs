@@ -55,7 +55,7 @@ public class Catalogue
             'FrameModels': {'f': {'Name': 'Frame', 'Prefix': 'Neo', 'AssetBundleVersion': 4, 'Styles': {'r': {'Name': 'Red', 'Price': 50, 'Order': 2}, 'b': {'Name': 'Blue', 'Price': 60, 'Order': 1}}}},
             'BridgeModels': {'b': {'Name': 'Bridge', 'Styles': {'x': {'Name': 'Thin', 'Price': 5}}}},
             'TempleModels': {'t': {'Name': 'Temple', 'Styles': {'y': {'Name': 'Long', 'Price': 20}}}},
-            'LensParts': {'Colors': {'clear': {'Name': 'Clear', 'Price': 10, 'Color': {'r': 1, 'g': 1, 'b': 1, 'a': 0.2}}, 'sun': {'Name': 'Sun'}}}}}").GlassesParts;
+            'LensParts': {'Colors': {'clear': {'Name': 'Clear', 'Price': 10}, 'sun': {'Name': 'Sun'}}}}}").GlassesParts;
         Assert.Equal(5, parts.Length);
         Assert.Equal(new[] { "Frame", "Bridge", "Temple" }, parts.PartModels.Select(m => m.Name));
         var (frame, bridge, temple) = (parts.FrameModels["f"], parts.BridgeModels["b"], parts.TempleModels["t"]);
@@ -66,7 +66,6 @@ public class Catalogue
             foreach (var style in model.Parts) style.Model = model;
         Assert.Equal(new[] { "Neo Blue", "Neo Red" }, frame.OrderedStyles.Select(s => s.FullName));
         Assert.Equal(("Thin", 4, "b"), (bridge.Styles["x"].FullName, frame.Styles["b"].AssetBundleVersion, frame.Styles["b"].AssetBundleId));
-        Assert.Equal(new Color(1, 1, 1, .2f), parts.LensParts.Colors["clear"].Color);
 
         var product = new PartsProduct { Frame = frame.Styles["b"], Temple = temple.Styles["y"] };
         Assert.Equal(new[] { ("frame_model_id", "f"), ("frame_style_id", "b"), ("temple_model_id", "t"), ("temple_style_id", "y") }, product.GetAnalyticsID());

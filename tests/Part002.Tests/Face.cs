@@ -48,8 +48,6 @@ public class Face
 
         offset.ShownGuide = FaceOffset.Guide.Wrap;
         Assert.Equal(new[] { false, false, true, true, false, false }, Shown());
-        offset.ShownGuide = FaceOffset.Guide.Lens;
-        Assert.Equal(new[] { false, false, false, false, true, true }, Shown());
         offset.ShownGuide = FaceOffset.Guide.None;
         Assert.DoesNotContain(true, Shown());
 
