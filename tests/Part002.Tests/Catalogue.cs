@@ -27,7 +27,7 @@ public class Catalogue
         var (g1, g2) = (schema.Glasses["g1"], schema.Glasses["g2"]);
         Assert.Equal(("g1", "Aster™", "Aster"), (g1.Id, g1.FullName, g2.FullName));
         Assert.Equal((true, false), (g1.HasSizeReferences, g2.HasSizeReferences));
-        Assert.Equal((SpecKeyType.Color, Color.blue), (g1.SpecKeys[3].Type, g1.Styles[0].SpecValues[3].Color));
+        Assert.Equal((SpecKeyType.Color, new Color(0, 0, 1, 1)), (g1.SpecKeys[3].Type, g1.Styles[0].SpecValues[3].Color));
         Assert.Equal(("Round", "Shape", 1), (schema.Categories["c1"].DisplayName, schema.TagKinds["k"].DisplayName, schema.TagKinds["k"].Tags["t"].Order));
         H.Near(new Vector3(-.01f, .007f, -.001f), g1.Measurements.LeftOrigin);
         H.Near(new Vector3(.01f, .007f, -.001f), g1.Measurements.RightOrigin);
@@ -89,7 +89,7 @@ public class Catalogue
         Assert.Equal(((bool?)false, (bool?)null), (store.RespecCategories["c1"].Hide, store.RespecCategories["c2"].Hide));
         var g1 = store.RespecGlasses["g1"];
         Assert.Equal((99f, (bool?)null, "52"), (g1.Price, g1.Hide, g1.Styles["s"].SpecValues[2].String));
-        Assert.Equal((Color.red, "logo"), (store.Colors[1], store.Sprites[2]));
+        Assert.Equal((new Color(1, 0, 0, 1), "logo"), (store.Colors[1], store.Sprites[2]));
     }
 
     [Fact]

@@ -11,7 +11,7 @@ using Xunit;
 [Collection("Host")]
 public class Themes
 {
-    static readonly Color Red = Color.red, Blue = Color.blue, Green = Color.green;
+    static readonly Color Red = new Color(1, 0, 0, 1), Blue = new Color(0, 0, 1, 1), Green = new Color(0, 1, 0, 1);
     readonly Sprite _sprite = Sprite.Create(null, default, default);
     readonly Font _oldFont = new Font("old");
     readonly ThemeFontItem _font;
