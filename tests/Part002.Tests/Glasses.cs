@@ -53,16 +53,16 @@ public class Glasses
 
         var bridge = H.Go("Bridge").AddComponent<BridgeData>();
         var bridgeLeft = At("L", bridge.transform, new Vector3(-.012f, 0, .002f));
-        var bridgeRight = At("R", bridge.transform, new Vector3(.012f, 0, .002f));
+        var bridgeRight = At("R", bridge.transform, new Vector3(.012f, .007f, .002f));
         bridge.Set("_leftAnchor", bridgeLeft).Set("_rightAnchor", bridgeRight);
-        Assert.Equal(.024f, bridge.Width, 6);
+        Assert.Equal(.025f, bridge.Width, 6);
 
         glasses.SetBridge(bridge);
         Assert.False(defaultBridge.activeSelf);
-        H.Near(new Vector3(-.012f, .01f, 0), leftAnchor.position);
-        H.Near(new Vector3(.012f, .01f, 0), rightAnchor.position);
-        H.Near(leftAnchor.position, bridgeLeft.position);
-        H.Near(rightAnchor.position, bridgeRight.position);
+        H.Near(new Vector3(-.0125f, .01f, 0), leftAnchor.position);
+        H.Near(new Vector3(.0125f, .01f, 0), rightAnchor.position);
+        Assert.True(leftAnchor.rotation == bridge.transform.rotation);
+        H.Near(new Vector3(0, .01f, 0), (bridgeLeft.position + bridgeRight.position) / 2);
     }
 
     [Fact]

@@ -9,7 +9,7 @@ using UnityEngine.UI;
 using Xunit;
 
 [Collection("Host")]
-public class Themes
+public class Themes : System.IDisposable
 {
     static readonly Color Red = new Color(1, 0, 0, 1), Blue = new Color(0, 0, 1, 1), Green = new Color(0, 1, 0, 1);
     readonly Sprite _sprite = Sprite.Create(null, default, default);
@@ -32,6 +32,8 @@ public class Themes
         assets.gameObject.AddComponent<ThemeOldFonts>().OverrideItems(new Dictionary<int, Font> { [1] = _oldFont });
         ScriptableObject.CreateInstance<ThemeMeta>().Set("_theme", _theme);
     }
+
+    public void Dispose() => Host.IsPlaying = true;
 
     static T Slot<T>(int id) where T : new() => new T().Set("_id", id);
     static ThemeColor C(int id, float alpha = 1) => Slot<ThemeColor>(id).Set("_alpha", alpha);
