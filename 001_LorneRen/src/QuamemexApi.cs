@@ -350,7 +350,7 @@ public static partial class QuamemexApi
             [JsonIgnore]
             public IReadOnlyList<ModelVariant> Variants;
             [JsonIgnore]
-            public bool IsMultisize { get => this.Sizes.Count > 0; }
+            public bool IsMultisize { get => this.Sizes.Skip(1).Any(); }
 
             [System.NonSerialized]
             [JsonIgnore]
@@ -928,7 +928,7 @@ public static partial class QuamemexApi
             [JsonIgnore]
             public IReadOnlyList<ModelVariant> Variants;
             [JsonIgnore]
-            public bool IsMultisize { get => this.Sizes.Count > 0; }
+            public bool IsMultisize { get => this.Sizes.Skip(1).Any(); }
 
             [System.NonSerialized]
             [JsonIgnore]

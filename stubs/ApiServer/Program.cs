@@ -228,7 +228,7 @@ namespace ApiServer
                     return S("UploadType")?.ToLower() switch
                     {
                         "assetbundle" => Sign($"models/{modelId}/{target}", "application/octet-stream", url => ((JObject)(m["AssetBundleUrls"] ??= new JObject()))[target] = url),
-                        "glb" => Sign($"models/{modelId}/{target}.glb", "model/gltf-binary", url => Find(m["Variants"], target, "variant")["GlbUrl"] = url),
+                        "glb" when Find(m["Variants"], target, "variant") is JObject variant => Sign($"models/{modelId}/{target}.glb", "model/gltf-binary", url => variant["GlbUrl"] = url),
                         _ => throw new Refused(400, "Unknown upload type " + S("UploadType")),
                     };
                 case "V2bumpAssetBundleVersion":

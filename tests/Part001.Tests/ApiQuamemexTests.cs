@@ -57,6 +57,7 @@ public class ApiQuamemexTests : ApiServerFixture
         Assert.Equal(new[] { "shape.round", "shape.pilot" }, data.TagCategories["shape"].Tags.Select(t => t.Id));
         Assert.Equal(new[] { "round" }, data.Categories["optical"].Models.Select(m => m.Id));
         Assert.Equal("https://files.example/aviator.bundle", data.Models["aviator"].GetAssetBundleUrl());
+        Assert.Equal((true, false), (data.Models["aviator"].IsMultisize, data.Models["round"].IsMultisize));
     }
 
     [Fact]
@@ -69,6 +70,7 @@ public class ApiQuamemexTests : ApiServerFixture
         Assert.Contains("SignatureDoesNotMatch", Upload(done => Uploading(bundle.Url, new byte[] { 1 }, (string)null, done)).Item2);
         Assert.True(Upload(done => Uploading(bundle, new byte[] { 1, 2 }, done)).Item1);
         Assert.True(Upload(done => Uploading(Get(V2.GetGlbUploadUrl(Write, "round", "round-tortoise-s")), new byte[] { 3 }, done)).Item1);
+        Assert.Equal((Refused, "Unknown variant no-such-variant"), Fail(V2.GetGlbUploadUrl(Write, "round", "no-such-variant")));
         Assert.Equal("4", Get(V2.BumpAssetBundleVersion(Write, "round")));
 
         V2.Model round = Get(V2.GetBaseModel(Read, "round"));
@@ -90,6 +92,7 @@ public class ApiQuamemexTests : ApiServerFixture
         V20.ModelVariant variant = content.Models["aviator"].VariantDict["aviator-gold-m"];
         Assert.Equal(("https://files.example/aviator.png?version=4", "https://files.example/aviator.bundle?version=4"), (variant.ImageUrl, variant.AssetBundleUrl));
         Assert.Same(content.Categories["sun"], variant.Model.Category);
+        Assert.Equal((true, false), (content.Models["aviator"].IsMultisize, content.Models["round"].IsMultisize));
     }
 
     [Fact]

@@ -57,7 +57,7 @@ namespace TVRemConLib
         /// </summary>
         private IEnumerator Get(string url, long version, Action<TData> done, Action<Progress> progress)
         {
-            string name = Convert.ToHexString(SHA1.HashData(Encoding.UTF8.GetBytes(url))) + "." + version;
+            string name = BitConverter.ToString(SHA1.Create().ComputeHash(Encoding.UTF8.GetBytes(url))).Replace("-", "") + "." + version;
             string cachePath = Path.Combine(CacheDir, name);
             if (!File.Exists(cachePath))
             {
@@ -70,7 +70,8 @@ namespace TVRemConLib
                     yield break;
                 }
                 Directory.CreateDirectory(CacheDir);
-                File.Move(tempPath, cachePath, true);
+                File.Delete(cachePath);
+                File.Move(tempPath, cachePath);
             }
             yield return LoadingFromDisk(cachePath, done);
         }
