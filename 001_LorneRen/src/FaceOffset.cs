@@ -53,9 +53,8 @@ public partial class FaceOffset : MonoBehaviour {
     private Renderer Renderer;
 
     public float PantoscopicTilt {
-        // This returns the quaternion's x component, not an angle, so it does not round-trip with
-        // the setter.
-        get => LensTiltX.transform.localRotation.x;
+        // The angle about x, read back from the quaternion's x component and scaled by 90.
+        get => Mathf.Asin(LensTiltX.transform.localRotation.x) * 2 * Mathf.Rad2Deg / 90;
         set {
             // Value is scaled by 90, so 1 gives a 90° tilt. NormalSign flips the colour's green
             // channel.
@@ -67,7 +66,7 @@ public partial class FaceOffset : MonoBehaviour {
     }
 
     public float WrapAngle {
-        get => Renderer.sharedMaterial.GetFloat("OffsetX");
+        get => PropertyBlock().GetFloat("OffsetX") * 45 / NormalSign;
         set {
             Renderer.SetPropertyBlock(
                 PropertyBlock().Set("OffsetX", value / 45 * NormalSign, "OffsetY", 0)
@@ -79,7 +78,7 @@ public partial class FaceOffset : MonoBehaviour {
     }
 
     public Vector2 LensSize {
-        get => new Vector2(Renderer.sharedMaterial.GetFloat("SizeX"), Renderer.sharedMaterial.GetFloat("SizeY"));
+        get => new Vector2(PropertyBlock().GetFloat("SizeX"), PropertyBlock().GetFloat("SizeY")) * LensGap;
         // The sizes are divided by LensGap. For example, 50 with a gap of 25 gives 2.
         set => Renderer.SetPropertyBlock(
             PropertyBlock().Set("SizeX", value.x / LensGap, "SizeY", value.y / LensGap)
@@ -87,10 +86,10 @@ public partial class FaceOffset : MonoBehaviour {
     }
 
     public Vector3 LensGapTopDepth {
-        get => new Vector3(Renderer.sharedMaterial.GetVector("Center").x * (LensGap / 2),
-            -(Renderer.sharedMaterial.GetFloat("Depth") * LensGap + LensDepthOffset) -
-            Renderer.sharedMaterial.GetFloat("ExtrudeDepth"),
-            Renderer.sharedMaterial.GetVector("Center").y * (LensGap / 2));
+        get => new Vector3(PropertyBlock().GetVector("Center").x * (LensGap / 2),
+            -(PropertyBlock().GetFloat("Depth") * LensGap + LensDepthOffset) -
+            PropertyBlock().GetFloat("ExtrudeDepth"),
+            PropertyBlock().GetVector("Center").y * (LensGap / 2));
         set {
             var isNegative = value.z < 0;
             // NormalSign must be set by Prepare before this is called, because it is a divisor
@@ -103,7 +102,7 @@ public partial class FaceOffset : MonoBehaviour {
         }
     }
 
-    public Vector3 Origin => transform.position + transform.TransformDirection(Filter.sharedMesh.bounds.center);
+    public Vector3 Origin => transform.TransformPoint(Filter.sharedMesh.bounds.center);
     public MeshFilter Filter { get; private set; }
 
     /// <summary>

@@ -5,10 +5,10 @@ using UnityEngine;
 /// </summary>
 public class ModelData : ItemData {
     /// <summary>
-    /// FrameBridgeData.Validate does not run FrameData.Validate, so the frame has to be validated
-    /// beforehand for its anchors to exist.
+    /// The frame is validated first, so its anchors exist before the other parts are checked.
     /// </summary>
     public override bool Validate() =>
+        FrameData.Validate() &&
         FrameBridgeData.Validate() &&
         TempleData.Validate() &&
         FrameLensData.Validate();

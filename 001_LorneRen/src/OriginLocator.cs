@@ -19,8 +19,7 @@ public static class OriginLocator {
     public static Vector3 WorldRightEar(MeshFilter filter) => WorldPoint(filter, 1);
     public static Vector3 LocalRightEar(Mesh mesh) => LocalPoint(mesh, 1);
 
-    public static Vector3 WorldPoint(MeshFilter filter, int index) => filter.transform.position +
-                                                                      filter.transform.TransformDirection(
+    public static Vector3 WorldPoint(MeshFilter filter, int index) => filter.transform.TransformPoint(
                                                                           LocalPoint(filter.sharedMesh, index));
 
     public static Vector3 LocalPoint(Mesh mesh, int index) => new Vector3(

@@ -67,6 +67,7 @@ public static partial class QuamemexApi
     {
         public string Url;
         public byte[] PostData;
+        private UserToken _user;
 
         protected virtual T Convert(string text) => JsonConvert.DeserializeObject<T>(text);
 
@@ -97,6 +98,8 @@ public static partial class QuamemexApi
                 request.uploadHandler = new UploadHandlerRaw(PostData);
                 request.SetRequestHeader("Content-Type", "application/json");
             }
+            if (_user is not null)
+                request.SetRequestHeader("Authorization", "Bearer " + _user.IdToken);
             yield return request.SendWebRequest();
             // A further wait after the yielded send, so the result and body are final before they
             // are read.
@@ -126,12 +129,13 @@ public static partial class QuamemexApi
         }
 
         /// <summary>
-        /// Makes the call once. If the failure looks like an expired token, it refreshes the user's
-        /// tokens and retries once through the overload without a user, so a second token failure
-        /// is passed straight to onError.
+        /// Makes the call once with the user's token. If the failure looks like an expired token, it
+        /// refreshes the user's tokens and retries once, with the new token, through the overload
+        /// without the refresh, so a second token failure is passed straight to onError.
         /// </summary>
         protected IEnumerator Calling(Action<T> onSuccess, Action<string, string> onError, UserToken user)
         {
+            _user = user;
             bool failed = false;
             string errorCode = null;
             string errorMessage = null;
@@ -631,8 +635,8 @@ public static partial class QuamemexApi
 
         /// <summary>
         /// Unwraps the { Success, Message, Data } envelope. Success=false is reported as
-        /// onError(null, Message) even when the HTTP call itself succeeded. Passing a user turns on
-        /// the token-refresh retry.
+        /// onError(null, Message) even when the HTTP call itself succeeded. Passing a user sends its
+        /// token and turns on the token-refresh retry.
         /// </summary>
         public class V20ApiRequest<T> : ApiRequest<V20.ApiResponse<T>>
         {
@@ -1076,8 +1080,9 @@ public static partial class QuamemexApi
 
             /// <summary>
             /// Must run after Model is set. Without an Asset, every URL comes from the model name
-            /// and both versions are 0. Otherwise the thumbnail is preferred over the preview, and
-            /// any missing file falls back to the name-based default.
+            /// and both versions are 0. Otherwise the thumbnail is preferred over the preview, the
+            /// asset bundle is the running platform's, and any missing file falls back to the
+            /// name-based default.
             /// </summary>
             public void Prepare()
             {
@@ -1111,7 +1116,7 @@ public static partial class QuamemexApi
                 // guaranteed to give the same value across processes, so these versions can differ
                 // between runs.
                 this.ImageVersion = this.Asset.Name.GetHashCode();
-                if (!this.Asset.FileUrls.TryGetValue("asset_bundle_android", out this.AssetBundleUrl))
+                if (!this.Asset.FileUrls.TryGetValue("asset_bundle_" + RuntimePlatformDict.GetValueOrDefault(Application.platform)?.ToLower(), out this.AssetBundleUrl))
                     this.AssetBundleUrl = this.Model.Name.ToLower() switch
                     {
                         "england" => "https://cdn.assets.example/file/10026.women-bridge.glb1678750200",

@@ -92,7 +92,7 @@ public class FaceOffset : MonoBehaviour
     private Vector2 _lensSize;
 
     /// <summary>
-    /// Applies x and y as the scale of both sides, with z fixed at 1.
+    /// Applies x and y as the scale of both lenses, with z fixed at 1.
     /// </summary>
     public Vector2 LensSize
     {
@@ -102,7 +102,7 @@ public class FaceOffset : MonoBehaviour
             _lensSize = value;
 
             var scale = new Vector3(_lensSize.x, _lensSize.y, 1);
-            _leftSide.localScale = _rightSide.localScale = scale;
+            _lensLeft.localScale = _lensRight.localScale = scale;
         }
     }
 
@@ -117,8 +117,8 @@ public class FaceOffset : MonoBehaviour
         {
             _lensGapTopDepth = value;
 
-            _leftSide.localPosition = new Vector3(value.x * 0.5f, value.y, value.z);
-            _rightSide.localPosition = new Vector3(value.x * -0.5f, value.y, value.z);
+            _lensLeft.localPosition = new Vector3(value.x * 0.5f, value.y, value.z);
+            _lensRight.localPosition = new Vector3(value.x * -0.5f, value.y, value.z);
         }
     }
 

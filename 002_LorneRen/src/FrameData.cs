@@ -13,7 +13,7 @@ public class FrameData : ItemData
 
     private static readonly Vector3
         MirrorX = new Vector3(-1, +1, +1),
-        MirrorY = new Vector3(+1, -1, +1)
+        MirrorY = new Vector3(+1, -1, -1)
         ;
 
     /// <summary>
@@ -29,7 +29,7 @@ public class FrameData : ItemData
         if (a != null)
             return a;
         // The missing anchor is cloned once and cached through ref. X position is flipped, and the
-        // X and Z euler angles stay the same, which mirrors the anchor across the YZ plane.
+        // Y and Z euler angles are negated, which mirrors the anchor across the YZ plane.
         a = b.parent.Instantiate(b);
             a.localPosition = Vector3.Scale(a.localPosition, MirrorX);
             a.localEulerAngles = Vector3.Scale(a.localEulerAngles, MirrorY);

@@ -512,17 +512,19 @@ public static class LensonApi
                     onError?.Invoke(null, response.Message);
             }, (error, response) =>
             {
+                string message;
                 try
                 {
                     // A failed call usually still carries the server's JSON envelope. The handler
                     // tries to pull its Message out, and falls back to the raw body when the body
                     // is null or not that JSON.
-                    onError?.Invoke(error, Convert(response).Message);
+                    message = Convert(response).Message;
                 }
                 catch
                 {
-                    onError?.Invoke(error, response);
+                    message = response;
                 }
+                onError?.Invoke(error, message);
             }, user);
         }
 
@@ -790,7 +792,7 @@ public static class LensonApi
             {
                 (ImageUrl, ImageVersion) = SplitUrl(Asset?.ImageUrl);
 
-                (AssetBundleUrl, AssetBundleVersion) = SplitUrl(Asset?.FileUrls[RuntimePlatformDict[Application.platform]]);
+                (AssetBundleUrl, AssetBundleVersion) = SplitUrl(Asset?.FileUrls.GetValueOrDefault(RuntimePlatformDict.GetValueOrDefault(Application.platform) ?? ""));
             }
         }
 

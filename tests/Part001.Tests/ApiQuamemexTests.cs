@@ -143,5 +143,9 @@ public class ApiQuamemexTests : ApiServerFixture
         var (error, body) = Fail(V20.GetStoreByCode("unknown", "DEMO"), user);
         Assert.Equal((Refused, "Unknown API key"), (error, (string)JObject.Parse(body)["Message"]));
         Assert.Equal(idToken, user.IdToken);
+
+        user.IdToken = "expired";
+        Assert.True(Get(V20.GetStoreByCode(Read, "DEMO"), user).Enabled);
+        Assert.NotEqual("expired", user.IdToken);
     }
 }

@@ -2,9 +2,11 @@ using System.Collections.Generic;
 using System.Linq;
 using Newtonsoft.Json;
 using UnityEngine;
+using UnityEngine.StandIn;
 using Xunit;
 using static QuamemexApi;
 
+[Collection("Host")]
 public class CatalogueTests
 {
     static T Json<T>(string json) => JsonConvert.DeserializeObject<T>(json);
@@ -105,6 +107,7 @@ public class CatalogueTests
             'CategoryId': 'm', 'Price': 50, 'ActionUrl': 'buy', 'Colors': {'BLACK': {}}, 'Sizes': {'STANDARD': {}},
             'Variants': {'v': {'Price': 40, 'Asset': {'Name': 'n1', 'FileUrls': {'preview_image': 'p.png', 'asset_bundle_android': 'a.ab'}}},
                 'w': {'Id': 'w', 'Order': 1, 'ActionUrl': 'w-buy'}}}}}");
+        Host.Platform = RuntimePlatform.Android;
         content.Prepare();
         var f = content.Models["f"];
         var (v, w) = (f.Variants[0], f.Variants[1]);
@@ -114,6 +117,9 @@ public class CatalogueTests
         Assert.Equal(("https://cdn.assets.example/file/10026.women-bridge.v9annna.glb1678750200-png",
             "https://cdn.assets.example/file/10026.women-bridge.glb1678750200", 0L), (w.ImageUrl, w.AssetBundleUrl, w.AssetBundleVersion));
         Assert.Equal((40f, "buy", 50f, "w-buy"), (v.GetPrice(), v.GetActionUrl(), w.GetPrice(), w.GetActionUrl()));
+        Host.Platform = RuntimePlatform.IPhonePlayer;
+        v.Prepare();
+        Assert.Equal(w.AssetBundleUrl, v.AssetBundleUrl);
     }
 
     [Fact]

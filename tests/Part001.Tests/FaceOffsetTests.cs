@@ -52,7 +52,7 @@ public class FaceOffsetTests
         face.PantoscopicTilt = 0.5f;
         Near(Quaternion.Euler(45, 0, 0), guides[3].transform.localRotation);
         Near(new Color(0.9f, -0.064f, 0.202f), guides[2].Color);
-        Assert.Equal(Mathf.Sin(Mathf.PI / 8), face.PantoscopicTilt, 4);
+        Assert.Equal(0.5f, face.PantoscopicTilt, 4);
 
         face.WrapAngle = 9;
         face.LensSize = new Vector2(50, 25);
@@ -64,16 +64,14 @@ public class FaceOffsetTests
         Near(new Color(0.55f, 0.149f * -0.18f, 0.62f * -0.18f), guides[1].Color);
         Near(new Color(1.8f, (-50 + 12.16f) / 95, -0.808f, 2), guides[0].Color);
 
+        // The getters read back what the setters wrote, not the material's values.
         var material = renderer.sharedMaterial;
         material.SetFloat("OffsetX", 0.3f);
         material.SetFloat("SizeX", 3);
-        material.SetFloat("SizeY", 4);
-        material.SetVector("Center", new Vector4(0.4f, -0.2f, 0, 0));
-        material.SetFloat("Depth", 0.4f);
         material.SetFloat("ExtrudeDepth", 1);
-        Assert.Equal(0.3f, face.WrapAngle);
-        Assert.Equal(new Vector2(3, 4), face.LensSize);
-        Near(new Vector3(5, -51, -2.5f), face.LensGapTopDepth);
+        Assert.Equal(9, face.WrapAngle, 4);
+        Assert.Equal(new Vector2(50, 25), face.LensSize);
+        Near(new Vector3(5, -50, -2.5f), face.LensGapTopDepth);
     }
 
     [Fact]
@@ -86,5 +84,7 @@ public class FaceOffsetTests
         Assert.Same(renderer, face.Filter.GetComponent<Renderer>());
         face.WrapAngle = 9;
         Assert.Equal(0.2f, Block().GetFloat("OffsetX"));
+        face.transform.localScale = new(2, 2, 2);
+        Near(new(1, 1, 1), face.Origin);
     }
 }

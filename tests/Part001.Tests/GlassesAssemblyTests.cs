@@ -26,6 +26,9 @@ public class GlassesAssemblyTests
         Assert.Same(left, frame.LeftTempleAnchor);
         Assert.Equal(2, frame.transform.childCount);
         Assert.False(new GameObject().AddComponent<FrameData>().Validate());
+
+        frame.transform.localScale = new(2, 2, 2);
+        Near(frame.LeftTempleAnchor.position, OriginLocator.WorldLeftEar(frame.MeshFilter));
     }
 
     [Fact]
@@ -41,7 +44,7 @@ public class GlassesAssemblyTests
         var left = Meshed("Temple_L", model.transform, new(-0.94f, -0.1f, 0), new(-0.54f, 0.1f, 0.4f)).AddComponent<TempleData>().transform;
         var right = Meshed("Temple_R", model.transform, Vector3.zero, Vector3.one).transform;
 
-        Assert.True(model.FrameData.Validate() && model.Validate());
+        Assert.True(model.Validate());
         model.Spread();
         Near(new(0.1f, 0, 0.2f), bridge.transform.position);
         // The temple mesh's ear point lies 0.2 left of its origin: the left temple takes that offset.

@@ -1,6 +1,7 @@
 using Newtonsoft.Json;
 using UnityEngine;
 using UnityEngine.StandIn;
+using UnityEngine.UI;
 using VelviNix;
 using Xunit;
 using static Scene;
@@ -30,6 +31,27 @@ public class MiscTests
         var position = rect.localPosition;
         ComponentCopy.Copy(from, rect);
         Assert.Equal(position, rect.localPosition);
+
+        var (image, imageTo) = (new GameObject("i").AddComponent<RawImage>(), new GameObject("j").AddComponent<RawImage>());
+        (image.color, image.texture) = (new Color(1, 0, 0), new Texture2D(1, 1));
+        ComponentCopy.Copy(image, imageTo);
+        Assert.Equal((image.color, image.texture), (imageTo.color, imageTo.texture));
+
+        var (group, groupTo) = (new GameObject("g").AddComponent<VerticalLayoutGroup>(), new GameObject("h").AddComponent<VerticalLayoutGroup>());
+        group.padding = new RectOffset(1, 2, 3, 4);
+        ComponentCopy.Copy(group, groupTo);
+        Assert.NotSame(group.padding, groupTo.padding);
+        Assert.Equal(2, groupTo.padding.right);
+
+        var framed = new Framed();
+        new ComponentCopy.PropertyCopier().Copy(new Framed { Width = 3 }, framed);
+        Assert.Equal(3, framed.Width);
+    }
+
+    class Framed
+    {
+        public int Width { get; set; }
+        public int Twice => Width * 2;
     }
 
     [Fact]

@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
+using UnityEngine.StandIn;
 using Xunit;
 using static LensonApi;
 
@@ -107,6 +108,12 @@ public class ApiLensonTests : ApiServerFixture
         Assert.Equal((new Uri("https://files.example/aviator.png"), 4L), (new Uri(variant.ImageUrl), variant.ImageVersion));
         Assert.Equal((new Uri("https://files.example/aviator.bundle"), 4L), (new Uri(variant.AssetBundleUrl), variant.AssetBundleVersion));
         Assert.Equal(new[] { content.Models["round"] }, content.Categories["optical"].Models);
+
+        // No bundle for this platform: the variant is prepared without one.
+        Host.Platform = RuntimePlatform.IPhonePlayer;
+        content = Get(V20.GetStoreContent(Read, "store-demo"));
+        content.Prepare();
+        Assert.Null(content.Models["aviator"].Variants.Single(v => v.Id == "aviator-gold-m").AssetBundleUrl);
     }
 
     [Fact]

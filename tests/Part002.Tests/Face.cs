@@ -57,10 +57,10 @@ public class Face
         Assert.True(t["_leftSide"].rotation == Quaternion.Euler(8, 10, 0) && t["_rightSide"].rotation == Quaternion.Euler(8, -10, 0));
 
         offset.LensSize = new Vector2(2, 3);
-        H.Near(new Vector3(2, 3, 1), t["_rightSide"].localScale);
+        H.Near(new Vector3(2, 3, 1), t["_lensRight"].localScale);
         offset.LensGapTopDepth = new Vector3(20, 15, 5);
-        H.Near(new Vector3(10, 15, 5), t["_leftSide"].localPosition);
-        H.Near(new Vector3(-10, 15, 5), t["_rightSide"].localPosition);
+        H.Near(new Vector3(10, 15, 5), t["_lensLeft"].localPosition);
+        H.Near(new Vector3(-10, 15, 5), t["_lensRight"].localPosition);
 
         offset.transform.position = new Vector3(0, 1, 0);
         offset.Prepare(true);

@@ -28,7 +28,7 @@ public class Glasses
         var left = frame.LeftTempleAnchor;
         Assert.Same(frame.transform, left.parent);
         H.Near(new Vector3(-.07f, .01f, -.02f), left.localPosition);
-        H.Near(new Vector3(5, 340, 30), left.localEulerAngles);
+        H.Near(new Vector3(5, 340, 330), left.localEulerAngles);
         Assert.Same(left, frame.LeftTempleAnchor);
         Assert.Same(right, frame.RightTempleAnchor);
     }

@@ -19,7 +19,8 @@ public class RemConTests : IDisposable
     {
         Host.Reset();
         Host.TemporaryCachePath = Path.Combine(dir, "temp");
-        Host.PersistentDataPath = Path.Combine(dir, "data");
+        // A space in the path, as in a user's folder name.
+        Host.PersistentDataPath = Path.Combine(dir, "app data");
         Host.StreamingAssetsPath = Path.Combine(AppContext.BaseDirectory, "StreamingAssets");
     }
 

@@ -120,5 +120,10 @@ public class Responsive
         bridge.Set("_leftAnchor", H.Go("L", null, new Vector3(-1, 0, 0)).transform).Set("_rightAnchor", H.Go("R", null, new Vector3(2, 0, 0)).transform);
         ComponentCopy.Copy(bridge, bridgeTo);
         Assert.Equal(3, bridgeTo.Width, 5);
+
+        var (image, imageTo) = Two<Image>();
+        image.color = new Color(1, 0, 0);
+        ComponentCopy.Copy(image, imageTo);
+        Assert.Equal(new Color(1, 0, 0), imageTo.color);
     }
 }

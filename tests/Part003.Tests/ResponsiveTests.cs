@@ -74,6 +74,9 @@ public class ResponsiveTests
         Inspect.Draw(editor);
         Assert.True(created == null);
         Assert.DoesNotContain("Delete", Inspect.Draw(editor).Labels());
+
+        Object.DestroyImmediate(sized);
+        Assert.Contains("Override targets (None selected)", Inspect.Draw(editor).Labels());
     }
 
     [Fact]

@@ -42,11 +42,12 @@ namespace TVRemConLib
 
         protected override IEnumerator LoadingFromDisk(string localPath, Action<Texture2D> result)
         {
-            WWW www = new WWW("file://" + WWW.EscapeURL(localPath));
+            using WWW www = new WWW("file://" + localPath);
             yield return www;
 
-            // The callback is invoked without a null check, so callers must always pass one.
-            result(www.texture);
+            // The callback is invoked without a null check, so callers must always pass one. A file
+            // that could not be read gives null.
+            result(string.IsNullOrEmpty(www.error) ? www.texture : null);
         }
     }
 }

@@ -1,6 +1,7 @@
 using System.Reflection;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using System;
 
 namespace VelviNix
@@ -35,7 +36,7 @@ namespace VelviNix
             var type = from.GetType();
             var typeHierarchy = TypeHierarchy(type);
 
-            bool typeIsDefined = TypeCopiers.ContainsKey(type);
+            bool typeIsDefined = typeHierarchy.Any(TypeCopiers.ContainsKey);
             bool typeIsUnityComponent = type.IsSubclassOf(typeof(UnityEngine.Component));
 
             // Only the nearest registered copier runs; e.g. a RectTransform uses
@@ -49,7 +50,8 @@ namespace VelviNix
                 }
             }
 
-            if (typeIsDefined && !typeIsUnityComponent)
+            // A component that no copier handles has its fields copied instead.
+            if (!typeIsDefined && typeIsUnityComponent)
             {
                 // Fields that tie a component to its own GameObject and editor state are skipped
                 // so the target keeps its identity.
@@ -102,9 +104,11 @@ namespace VelviNix
                 if (from == null || to == null) return;
                 if (skiplist == null) skiplist = new HashSet<string>();
 
-                // Fields come from the static type T, not the runtime type, so fields declared
-                // only on subclasses are not copied.
-                var fields = typeof(T).GetFields(ComponentCopy.CopyFlags);
+                // Fields come from the runtime type, with the private serialized fields of its
+                // script base classes.
+                var fields = from.GetType().GetFields(ComponentCopy.CopyFlags).Concat(TypeHierarchy(from.GetType()).Skip(1)
+                    .TakeWhile(t => t.IsSubclassOf(typeof(UnityEngine.MonoBehaviour))).SelectMany(t => t.GetFields(ComponentCopy.CopyFlags | BindingFlags.DeclaredOnly))
+                    .Where(f => f.IsPrivate && f.IsDefined(typeof(UnityEngine.SerializeField), false)));
 
                 foreach (var field in fields)
                 {
@@ -126,9 +130,9 @@ namespace VelviNix
 
                 foreach (var property in properties)
                 {
-                    // Copies every instance property, public or not, so read-only properties would
-                    // make SetValue throw.
-                    property.SetValue(to, property.GetValue(from, null), null);
+                    // Copies every instance property, public or not, that can be read and written.
+                    if (property.CanRead && property.CanWrite)
+                        property.SetValue(to, property.GetValue(from, null), null);
                 }
             }
         }
@@ -190,9 +194,8 @@ namespace VelviNix
         {
             protected override void Copy(UnityEngine.UI.LayoutGroup from, UnityEngine.UI.LayoutGroup to)
             {
-                // Padding is a reference type, so both layout groups end up sharing the same
-                // RectOffset instance.
-                to.padding = from.padding;
+                // Padding is a reference type, so the target gets its own RectOffset.
+                to.padding = new UnityEngine.RectOffset(from.padding.left, from.padding.right, from.padding.top, from.padding.bottom);
                 to.childAlignment = from.childAlignment;
             }
         }

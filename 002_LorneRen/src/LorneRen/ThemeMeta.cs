@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Generic;
+#if UNITY_EDITOR
 using UnityEditor;
 using UnityEditor.SceneManagement;
+#endif
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
@@ -40,13 +42,16 @@ public sealed class ThemeMeta : SingletonScriptableObject<ThemeMeta>
 
     private void OnEnable()
     {
-        // The subscription is a new lambda and is never removed, so each enable adds another
-        // handler that rethemes every scene.
-        SceneManager.activeSceneChanged += (a, b) => ThemeAllScenes();
+        // Removed again in OnDisable, so each enabled asset rethemes every scene once per change.
+        SceneManager.activeSceneChanged += ActiveSceneChanged;
 
         if (Application.isPlaying)
             ThemeAllScenes();
     }
+
+    private void OnDisable() => SceneManager.activeSceneChanged -= ActiveSceneChanged;
+
+    private void ActiveSceneChanged(Scene a, Scene b) => ThemeAllScenes();
 
     /// <summary>
     /// Drops the play-mode copy so the next access clones the selected theme again, then rethemes
@@ -86,6 +91,7 @@ public sealed class ThemeMeta : SingletonScriptableObject<ThemeMeta>
     {
         themed.ApplyTheme(RuntimeTheme);
 
+#if UNITY_EDITOR
         if(!Application.isPlaying)
         {
             var monoThemed = themed as MonoBehaviour;
@@ -105,6 +111,7 @@ public sealed class ThemeMeta : SingletonScriptableObject<ThemeMeta>
                 EditorSceneManager.MarkSceneDirty(monoThemed.gameObject.scene);
             }
         }
+#endif
     }
 
     public static bool IsSelectedTheme(Theme theme) => Instance._theme == theme;

@@ -3,7 +3,9 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using VelveRia;
+#if UNITY_EDITOR
 using UnityEditor;
+#endif
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -83,14 +85,16 @@ namespace VelviNix
         {
             public static void Apply<T>(T from, T to, HashSet<string> skiplist = null)
             {
-                var fields = from.GetType().GetFields(CopyFlags);
+                // The source's runtime type's fields, with the private serialized fields of its
+                // script base classes.
+                var fields = from.GetType().GetFields(CopyFlags).Concat(from.GetType().TypeHierarchy().Skip(1)
+                    .TakeWhile(t => t.IsSubclassOf(typeof(MonoBehaviour))).SelectMany(t => t.GetFields(CopyFlags | BindingFlags.DeclaredOnly))
+                    .Where(f => f.IsPrivate && f.IsDefined(typeof(SerializeField), false)));
                 foreach (var field in fields)
                 {
                     // A null skip list copies every field.
                     if (skiplist == null || !skiplist.Contains(field.Name))
                     {
-                        // This copies the fields of the source's runtime type only, and fields
-                        // declared in base classes are not read here.
                         field.SetValue(to, field.GetValue(from));
                     }
                 }

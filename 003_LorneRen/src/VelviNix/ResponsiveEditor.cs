@@ -76,6 +76,8 @@ namespace VelviNix
 			{
 				components.Add((Component)_targetsProp.GetArrayElementAtIndex(i).objectReferenceValue);
 			}
+			// A target removed from the GameObject leaves a null entry.
+			components.RemoveWhere(c => c == null);
 
 			var selectedCount = components.Count;
 

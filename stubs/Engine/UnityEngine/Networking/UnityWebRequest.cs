@@ -47,7 +47,7 @@ namespace UnityEngine.Networking
 
         void ReadFile(string url)
         {
-            string path = WebUtility.UrlDecode(url.Substring("file://".Length));
+            string path = Uri.UnescapeDataString(url.Substring("file://".Length));
             if (File.Exists(path))
             {
                 Body = File.ReadAllBytes(path);
