@@ -78,7 +78,10 @@ public partial class FaceOffset : MonoBehaviour {
     }
 
     public Vector2 LensSize {
-        get => new Vector2(PropertyBlock().GetFloat("SizeX"), PropertyBlock().GetFloat("SizeY")) * LensGap;
+        get {
+            var block = PropertyBlock();
+            return new Vector2(block.GetFloat("SizeX"), block.GetFloat("SizeY")) * LensGap;
+        }
         // The sizes are divided by LensGap. For example, 50 with a gap of 25 gives 2.
         set => Renderer.SetPropertyBlock(
             PropertyBlock().Set("SizeX", value.x / LensGap, "SizeY", value.y / LensGap)
@@ -86,10 +89,13 @@ public partial class FaceOffset : MonoBehaviour {
     }
 
     public Vector3 LensGapTopDepth {
-        get => new Vector3(PropertyBlock().GetVector("Center").x * (LensGap / 2),
-            -(PropertyBlock().GetFloat("Depth") * LensGap + LensDepthOffset) -
-            PropertyBlock().GetFloat("ExtrudeDepth"),
-            PropertyBlock().GetVector("Center").y * (LensGap / 2));
+        get {
+            var block = PropertyBlock();
+            return new Vector3(block.GetVector("Center").x * (LensGap / 2),
+                -(block.GetFloat("Depth") * LensGap + LensDepthOffset) -
+                block.GetFloat("ExtrudeDepth"),
+                block.GetVector("Center").y * (LensGap / 2));
+        }
         set {
             var isNegative = value.z < 0;
             // NormalSign must be set by Prepare before this is called, because it is a divisor
