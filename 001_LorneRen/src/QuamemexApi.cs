@@ -281,7 +281,7 @@ public static partial class QuamemexApi
 
         public enum UploadType { Image, Glb, AssetBundle };
 
-        static V2() { DictOf<Platform>.Pupulate(PlatformDict); }
+        static V2() { DictOf<Platform>.Populate(PlatformDict); }
 
         public class UploadUrl
         {

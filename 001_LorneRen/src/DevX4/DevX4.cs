@@ -8,7 +8,7 @@ namespace DevX4
         /// <summary>
         /// Maps every value of the enum to its name.
         /// </summary>
-        public static void Pupulate(Dictionary<T, string> dict)
+        public static void Populate(Dictionary<T, string> dict)
         {
             foreach (T value in Enum.GetValues(typeof(T)))
                 dict[value] = value.ToString();
