@@ -13,7 +13,7 @@ public class FrameData : ItemData
 
     private static readonly Vector3
         MirrorX = new Vector3(-1, +1, +1),
-        MirrorY = new Vector3(+1, -1, -1)
+        MirrorYZ = new Vector3(+1, -1, -1)
         ;
 
     /// <summary>
@@ -32,7 +32,7 @@ public class FrameData : ItemData
         // Y and Z euler angles are negated, which mirrors the anchor across the YZ plane.
         a = b.parent.Instantiate(b);
             a.localPosition = Vector3.Scale(a.localPosition, MirrorX);
-            a.localEulerAngles = Vector3.Scale(a.localEulerAngles, MirrorY);
+            a.localEulerAngles = Vector3.Scale(a.localEulerAngles, MirrorYZ);
         return a;
     }
 }
