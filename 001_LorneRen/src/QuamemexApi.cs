@@ -420,12 +420,12 @@ public static partial class QuamemexApi
             /// </summary>
             public ModelVariant WithSizeOrDefault(ModelSize size)
             {
-                List<ModelVariant> ciVariants = this.Sizes.ToList();
-                if (size is null || ciVariants.IsEmpty())
+                List<ModelVariant> variants = this.Sizes.ToList();
+                if (size is null || variants.IsEmpty())
                     return this.Model.Variants[0];
                 // SingleOrDefault throws InvalidOperationException if two variants share this
                 // colour and that size.
-                ModelVariant foundVariant = ciVariants.SingleOrDefault(v => v.SizeId == size.Id);
+                ModelVariant foundVariant = variants.SingleOrDefault(v => v.SizeId == size.Id);
                 if (foundVariant is null)
                     return this.Model.Variants[0];
                 return foundVariant;
@@ -453,10 +453,10 @@ public static partial class QuamemexApi
             /// </summary>
             public ModelVariant WithColorOrDefault(ModelColor color)
             {
-                List<ModelVariant> mVariants = this.Colors.ToList();
-                if (color is null || mVariants.IsEmpty())
+                List<ModelVariant> variants = this.Colors.ToList();
+                if (color is null || variants.IsEmpty())
                     return this.Model.Variants[0];
-                ModelVariant foundVariant = mVariants.SingleOrDefault(v => v.ColorId == color.Id);
+                ModelVariant foundVariant = variants.SingleOrDefault(v => v.ColorId == color.Id);
                 if (foundVariant is null)
                     return this.Model.Variants[0];
                 return foundVariant;
@@ -982,10 +982,10 @@ public static partial class QuamemexApi
 
             public ModelVariant WithSizeOrDefault(ModelSize size)
             {
-                List<ModelVariant> ciVariants = this.Sizes.ToList();
-                if (size is null || ciVariants.IsEmpty())
+                List<ModelVariant> variants = this.Sizes.ToList();
+                if (size is null || variants.IsEmpty())
                     return this.Model.Variants[0];
-                ModelVariant foundVariant = ciVariants.SingleOrDefault(v => v.SizeId == size.Id);
+                ModelVariant foundVariant = variants.SingleOrDefault(v => v.SizeId == size.Id);
                 if (foundVariant is null)
                     return this.Model.Variants[0];
                 return foundVariant;
@@ -1008,10 +1008,10 @@ public static partial class QuamemexApi
 
             public ModelVariant WithColorOrDefault(ModelColor color)
             {
-                List<ModelVariant> mVariants = this.Colors.ToList();
-                if (color is null || mVariants.IsEmpty())
+                List<ModelVariant> variants = this.Colors.ToList();
+                if (color is null || variants.IsEmpty())
                     return this.Model.Variants[0];
-                ModelVariant foundVariant = mVariants.SingleOrDefault(v => v.ColorId == color.Id);
+                ModelVariant foundVariant = variants.SingleOrDefault(v => v.ColorId == color.Id);
                 if (foundVariant is null)
                     return this.Model.Variants[0];
                 return foundVariant;

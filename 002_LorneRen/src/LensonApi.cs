@@ -126,7 +126,7 @@ public static class LensonApi
         {
             string error = null, response = null;
             var success = false;
-            T table = default;
+            T result = default;
             // Only the form-encoded constructor and SignIn set forcePost; they go out as POST with
             // the raw body attached below, since Post with a string body would form-encode it.
             // Every other request goes out as a PUT carrying the JSON body.
@@ -153,13 +153,13 @@ public static class LensonApi
                 {
                     // Runs only on a transport success. If the text does not deserialize into T,
                     // the exception escapes the coroutine and neither callback is invoked.
-                    table = Convert(response);
+                    result = Convert(response);
                     success = true;
                 }
             }
 
             if (success)
-                onSuccess?.Invoke(table);
+                onSuccess?.Invoke(result);
             else
                 onError?.Invoke(error ?? "Unknown error", response == "" ? null : response);
         }

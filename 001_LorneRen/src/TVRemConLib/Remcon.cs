@@ -186,13 +186,13 @@ namespace TVRemConLib
                 {
                     data = d;
                     done = true;
-                }, (px) =>
+                }, (progress) =>
                 {
                     foreach (KeyValuePair<Owner, Callback> ownerCallbackPair in owners)
                     {
                         Callback callback = ownerCallbackPair.Value;
                         if (null != callback.Progress)
-                            callback.Progress(px);
+                            callback.Progress(progress);
                     }
                 }));
 

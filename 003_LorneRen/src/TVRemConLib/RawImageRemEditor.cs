@@ -42,10 +42,10 @@ namespace TVRemConLib
 			{
 				EditorGUILayout.Space();
 				// The URL field takes 0.9 of the row and the Get button the rest.
-				var (pos1, pos2) = VelveRia.EditorUtils.SplitPosition( 0.9f );
-				EditorGUI.PropertyField( pos1, _lastUrlProp );
+				var (posUrl, posGet) = VelveRia.EditorUtils.SplitPosition( 0.9f );
+				EditorGUI.PropertyField( posUrl, _lastUrlProp );
 				// Loading by URL is only offered in play mode.
-				if (GUI.Button(pos2, "Get"))
+				if (GUI.Button(posGet, "Get"))
 				{
 					((RawImageRem) target).GetTexture( _lastUrlProp.stringValue );
 				}

@@ -19,7 +19,7 @@ namespace VelveRia
 		
 		protected virtual bool Foldout => true;
 
-		public static (SerializedProperty _items, List<SerializedProperty> pairs) Deconstruct(SerializedProperty kvDictProp)
+		public static (SerializedProperty items, List<SerializedProperty> pairs) Deconstruct(SerializedProperty kvDictProp)
 		{
 			var items = ItemsProp(kvDictProp);
 			List<SerializedProperty> pairs = new();

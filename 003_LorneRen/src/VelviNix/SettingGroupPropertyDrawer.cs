@@ -30,15 +30,15 @@ namespace VelviNix
 
 			EditorGUILayout.Space();
 			GUILayout.Label( "Aspect ratio settings", EditorStyles.boldLabel );
-			var propArAr = property.FindPropertyRelative( "AspectRatios" );
+			var propAspectRatios = property.FindPropertyRelative( "AspectRatios" );
 			// Each aspect-ratio value is an index into AspectRatios. Missing entries are inserted,
 			// so a new enum value grows the array, and this relies on the enum values being 0, 1,
 			// 2 and so on.
 			foreach (DeviceInfo.AspectRatioType arType in Enum.GetValues( typeof(DeviceInfo.AspectRatioType) ))
 			{
-				if (arType >= (DeviceInfo.AspectRatioType)propArAr.arraySize)
-					propArAr.InsertArrayElementAtIndex( (int)arType );
-				DrawSetting( propArAr.GetArrayElementAtIndex( (int)arType ), false, arType.ToString() );
+				if (arType >= (DeviceInfo.AspectRatioType)propAspectRatios.arraySize)
+					propAspectRatios.InsertArrayElementAtIndex( (int)arType );
+				DrawSetting( propAspectRatios.GetArrayElementAtIndex( (int)arType ), false, arType.ToString() );
 			}
 
 			EditorGUILayout.Space();
