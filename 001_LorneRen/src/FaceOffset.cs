@@ -60,8 +60,7 @@ public partial class FaceOffset : MonoBehaviour {
             // channel.
             LensTiltX.transform.localRotation = LensTiltY.transform.localRotation =
                 Quaternion.Euler(value * 90, 0, 0);
-            var color = value / 1;
-            LensTiltX.Color = LensTiltY.Color = new Color(0.9f, 0.128f * color * NormalSign, 0.404f * color);
+            LensTiltX.Color = LensTiltY.Color = new Color(0.9f, 0.128f * value * NormalSign, 0.404f * value);
         }
     }
 

@@ -266,7 +266,7 @@ public static partial class QuamemexApi
         /// <summary>
         /// Left empty here and filled in the static constructor.
         /// </summary>
-        public static readonly new Dictionary<Platform, string> PlatformDict = new();
+        public static readonly Dictionary<Platform, string> PlatformDict = new();
         /// <summary>
         /// Only these four runtimes have an entry; an indexer lookup on any other platform throws
         /// KeyNotFoundException. The values match the Platform enum names.
@@ -558,9 +558,9 @@ public static partial class QuamemexApi
             }
         }
 
-        public static ApiRequest<System.Collections.Generic.Dictionary<string, Model>> GetBaseModels(string apiKey)
+        public static ApiRequest<Dictionary<string, Model>> GetBaseModels(string apiKey)
             => new ApiRequestRaw { Url = $"{QuamemexApi.ApiBase}base" }.WithApiKey(apiKey)
-                .AsJson<System.Collections.Generic.Dictionary<string, Model>>();
+                .AsJson<Dictionary<string, Model>>();
 
         public static ApiRequest<Model> GetBaseModel(string apiKey, string modelId)
             => new ApiRequestRaw { Url = $"{QuamemexApi.ApiBase}v2/base/{modelId}" }.WithApiKey(apiKey)

@@ -34,7 +34,7 @@ namespace TVRemConLib
                     // a different texture arrives.
                     AspectRatioFitter aspectRatioFitter = GetComponent<AspectRatioFitter>();
                     if (aspectRatioFitter)
-                        UnityEngine.GameObject.Destroy(aspectRatioFitter);
+                        Destroy(aspectRatioFitter);
 
                     base.texture = value;
                 }

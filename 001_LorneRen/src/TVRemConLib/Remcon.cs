@@ -238,8 +238,7 @@ namespace TVRemConLib
                             instance.Free(oldData);
                         }
 
-                        TData newData = data;
-                        slot.Checker = newData;
+                        slot.Checker = data;
                     }
 
                     if (null != callback.Done)

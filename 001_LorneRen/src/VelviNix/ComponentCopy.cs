@@ -13,7 +13,7 @@ namespace VelviNix
         /// <summary>
         /// Yields the type itself, then each base type up to object, nearest first.
         /// </summary>
-        public static System.Collections.Generic.IEnumerable<System.Type> TypeHierarchy(this System.Type type)
+        public static IEnumerable<Type> TypeHierarchy(this Type type)
         {
             yield return type;
 

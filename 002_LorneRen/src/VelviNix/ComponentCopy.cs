@@ -143,7 +143,7 @@ namespace VelviNix
             {
                 // The local position, rotation and scale are copied first, then the RectTransform
                 // layout values override them.
-                base.Copy(@from, to);
+                base.Copy(from, to);
                 to.anchorMin = from.anchorMin;
                 to.anchorMax = from.anchorMax;
                 to.anchoredPosition = from.anchoredPosition;
