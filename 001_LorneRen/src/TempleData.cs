@@ -24,7 +24,7 @@ public class TempleData : ItemData {
     /// This expects a sibling named "Temple_R" under the same parent, or the right transform is
     /// null.
     /// </summary>
-    public void Spread() => Spread(ItemTransform, ItemTransform.parent.Find("Temple_R"));
+    public void Spread() => Spread(LeftTransform, RightTransform);
 
     public static void Spread(Transform left, Transform right) {
         // The temples open in opposite directions around world up, so they are mirrored.
